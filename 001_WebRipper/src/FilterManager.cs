@@ -1,0 +1,157 @@
+using System;
+using System.Collections;
+using System.Runtime.InteropServices;
+using System.Xml;
+
+// A ScanFilterManager
+public class FilterManager{
+    
+    private ArrayList mFilters;
+    
+    // a list of searchable categories of content. 
+    // Filters that belong to this category will use xml to fetch their search URL
+    private Hashtable mSearchableCategories;
+    private Hashtable mMimetypeHash;
+    private string mIgnoreAddress;
+    private ArrayList mWebpageExtensionList;
+    private ArrayList mItemExtensionList;
+    private ArrayList mExcludeList;
+    
+    public ArrayList getFilters(){
+        return mFilters;
+    }
+
+    
+    /// <summary>
+    /// Returns null for categories that have no search engine entry. A null category throws from
+    /// Hashtable.ContainsKey.
+    /// </summary>
+    public XmlElement getSearchEngine(string aCategory){
+        if (mSearchableCategories.ContainsKey(aCategory)){
+            return (XmlElement)mSearchableCategories[aCategory];
+        }else{
+            return null;
+        }
+    }
+    
+    public void unselectAllFilters(){
+        int i;
+        for (i = 0; i < mFilters.Count; i++){
+            ((ScanFilter) mFilters[i]).setSelected(false);
+        }
+    }
+    
+    
+    /// <summary>
+    /// Clears all selections first, so only filters of this category are selected afterwards. The
+    /// match is an exact, case-sensitive comparison.
+    /// </summary>
+    public void selectAllFiltersOfCategory(string filterCategory){
+        unselectAllFilters();
+        int i;
+        for (i = 0; i < mFilters.Count; i++){
+            ScanFilter scanFilter = (ScanFilter) mFilters[i];
+            if (scanFilter.getCategory().Equals(filterCategory)){
+                scanFilter.setSelected(true);
+            }
+        }
+    }
+    
+    
+    public void setIgnoreAddress(string address){
+        mIgnoreAddress = address;
+    }
+    
+    public string getIgnoreAddress(){
+        return mIgnoreAddress;
+    }
+    
+    public int getSelectedFilterCount(){
+        int selectedFilterCount = 0;
+        int i;
+        for (i = 0; i < mFilters.Count; i++){
+            if (((ScanFilter) mFilters[i]).isSelected()){
+                selectedFilterCount = selectedFilterCount + 1;
+            }
+        }
+        return selectedFilterCount;
+    }
+    
+    [return:MarshalAs(UnmanagedType.U1)] 
+    public bool isSelectedFilter(int aType){
+        int i;
+        for (i = 0; i < mFilters.Count; i++){
+            ScanFilter scanFilter = (ScanFilter) mFilters[i];
+            if (scanFilter.getFilterType() == aType && scanFilter.isSelected()){
+                return true;
+            }
+        }
+        return false;
+    }
+    
+    /// <summary>
+    /// The three lists are built together on first use and then cached. Selection changes made
+    /// later are not reflected, because nothing resets the cache.
+    /// </summary>
+    public ArrayList getWebPageExtensionList(){
+        if (mWebpageExtensionList == null){
+            initLists();
+        }
+        return mWebpageExtensionList;
+    }
+
+    public ArrayList getItemExtensionList()    {
+        if (mItemExtensionList == null){
+            initLists();
+        }
+        return mItemExtensionList;
+    }
+    
+    
+    public ArrayList getExcludeList(){
+        if (mExcludeList == null){
+            initLists();
+        }
+        return mExcludeList;
+    }
+    
+    private void initLists(){
+        mWebpageExtensionList = new ArrayList();
+        mExcludeList = new ArrayList();
+        mItemExtensionList = new ArrayList();
+        
+        ScanFilter scanFilter;
+        int j;
+        int k;
+        int l;
+        int i;
+        for (i = 0; i < mFilters.Count; i++){
+            scanFilter = (ScanFilter) mFilters[i];
+            string[] extensions;
+            // Every non-webpage filter adds its extensions to the exclude list whether it is
+            // selected or not. Selected filters also add them to the item list, so one extension
+            // can appear in both.
+            if (scanFilter.getFilterType() == EnumFilterType.WEBPAGE){
+                string[] temp2 = scanFilter.getValidExtensions();
+                for (l = 0; l < temp2.Length; l++){
+                    mWebpageExtensionList.Add(temp2[l]);
+                }
+            }else{
+                extensions = scanFilter.getValidExtensions();
+                for (k = 0; k < extensions.Length; k++){
+                    mExcludeList.Add(extensions[k]);
+                }
+            }
+            
+            if (scanFilter.isSelected()){
+                extensions = scanFilter.getValidExtensions();
+                for (j = 0; j < extensions.Length; j++){
+                    mItemExtensionList.Add(extensions[j]);
+                }
+            }
+        }
+        mWebpageExtensionList.TrimToSize();
+        mExcludeList.TrimToSize();
+        mItemExtensionList.TrimToSize();
+    }
+}

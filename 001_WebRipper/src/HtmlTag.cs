@@ -1,0 +1,77 @@
+using System;
+using System.Collections;
+
+partial class HtmlTag
+{
+	string mTagName;
+	ArrayList mAttributes;
+
+	/// <summary>
+	/// 
+	/// Example String: a href="/bin/Products1.html"
+	/// 
+	/// </summary>
+	/// <param name="aTagString"></param>
+	public HtmlTag( string aTagString )
+	{
+		parse( aTagString );
+	}
+
+	public string getName()
+	{
+		return mTagName;
+	}
+
+	/// <summary>
+	/// returns the attribute value for a specified attribute.
+	/// </summary>
+	/// <param name="aAttributeName"></param>
+	/// <returns></returns>
+	public string getAttributeValue( string aAttributeName )
+	{
+		// A tag with no attributes yields null, just like a missing attribute.
+		if( mAttributes == null )
+			return null;
+		
+		// The first attribute with that name wins, and later duplicates are ignored.
+		for( int i = 0; i < mAttributes.Count; i++ )
+		{
+			HtmlAttribute aTemp = (HtmlAttribute)mAttributes[ i ];
+			// Name comparison is exact, so callers must pass lowercase names.
+			if( aTemp != null && aTemp.getName().Equals( aAttributeName ) )
+				return aTemp.getValue();
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// returns true if the tag has an attribute with the specified name.
+	/// </summary>
+	/// <param name="aAttributeName"></param>
+	/// <returns></returns>
+	public bool containsAttribute( string aAttributeName )
+	{	
+		if( mAttributes == null )
+			return false;
+
+		for( int i = 0; i < mAttributes.Count; i++ )
+		{			
+			// This has the same exact match as getAttributeValue, but the entries are cast without
+			// a null check.
+			if( ((HtmlAttribute)mAttributes[ i ]).getName().Equals( aAttributeName ) )
+				return true;
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// Zero is returned both for no attributes and for an empty list.
+	/// </summary>
+	public int attributeCount()
+	{
+		if( mAttributes != null )
+			return mAttributes.Count;
+		return 0;
+	}
+
+}//class

@@ -1,0 +1,355 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.Net;
+using System.Runtime.InteropServices;
+using System.Threading;
+using System.Windows.Forms;
+using System.IO;
+
+//This class downloads from remote servers into a file in a sandbox folder.
+internal partial class HttpDownloader : ListViewItem {
+
+    private Size mMinimumImageSizeRestriction;
+    private Size mMaximumImageSizeRestriction;
+    private CookieContainer mCookies;
+    private DateTime mStartTimeStamp;
+    private WebClient mWebClient;
+    private HttpWebRequest mMyRequest;
+    private HttpWebResponse mMyResponse;
+    private string mURL;
+    private string mReferer;
+    private string mDestinationPath;
+    private string mTempDestinationPath;
+    private long mSizeInBytes;
+    private long mBytesRead;
+    private bool mIsHeaderRead;
+    private Thread mMyThread;
+    private bool mIsFinished;
+    private bool mSkipped;
+    private string mText;
+    private bool mWriteToFile;
+    private Stream mInStream;
+    private MemoryStream mMemoryStream;
+    private FileStream mFileStream;
+    private bool mSuccess;
+    private bool mIsPaused;
+    private DateTime mLastReadTime;
+    private string mWantedMIMEType;
+    private string mMimeType;
+    private int mMinSize;
+    private int mMaxSize;
+    private int mTimeOutLimit;
+    private bool mIsImage;
+    private bool mIsWebpage;
+    private string mPublicStatus;
+    private bool mCancel;
+    private int mRetries;
+    private EventHandler mFinishedEventHandler;
+    private EventHandler mTimeoutEventHandler;
+
+//------
+
+#region "Public methods"
+    public void setMinimumImageRestrictions(Size aSize){
+        mMinimumImageSizeRestriction = aSize;
+    }
+
+    public void setMaximumImageRestrictions(Size aSize){
+        mMaximumImageSizeRestriction = aSize;
+    }
+    
+    public void setCookieContainer(CookieContainer aCookies){
+        mCookies = aCookies;
+    }
+    
+    /// <summary>
+    /// Only the first download call starts a thread. A later call can still flip mWriteToFile while
+    /// that worker is already running.
+    /// </summary>
+    public void downloadAsText(){
+        mWriteToFile = false;
+        if (mMyThread == null){
+            mMyThread = new Thread(worker);
+            mMyThread.Start();
+        }
+    }
+    
+    public void downloadToFile(){
+        mWriteToFile = true;
+        if (mMyThread == null){
+            mMyThread = new Thread(worker);
+            mMyThread.Start();
+        }
+    }
+    
+    public string getText(){
+        return mText;
+    }
+    
+    /// <summary>
+    /// Takes the length from the response once there is one. ContentLength is -1 when the server
+    /// sends no length, so the result becomes 0. Integer division means 1500 bytes gives 1 KB.
+    /// </summary>
+    public long getSizeInKBytes(){
+        if (mMyResponse != null){
+            mSizeInBytes = mMyResponse.ContentLength;
+        }
+        return mSizeInBytes / 1024;
+    }
+    
+    public long getDownloadedKBytes(){
+        return mBytesRead / 1024;
+    }
+    
+    /// <summary>
+    /// Uses whole kilobytes over elapsed seconds, for example 3 KB after 2 s gives 1.5. Local time
+    /// is used here, while getIdleTimeSeconds uses UTC.
+    /// </summary>
+    public float getKBSec(){
+        TimeSpan timeSpent;
+        DateTime timeNow = DateTime.Now;
+        timeSpent = timeNow.Subtract(mStartTimeStamp);
+        double seconds = timeSpent.TotalSeconds;
+        if(seconds > 0)
+        {
+            return (float)(this.getDownloadedKBytes() / seconds);
+        }
+        return 0;
+    }
+    
+    [return:MarshalAs(UnmanagedType.U1)] 
+    public bool isWebPage()
+    {
+        return mIsWebpage;
+    }
+    
+    [return: MarshalAs(UnmanagedType.U1)] 
+    public bool isHeaderRead(){
+        return mIsHeaderRead;
+    }
+
+    /// <summary>
+    /// mBytesRead * 100 uses long arithmetic, so large files do not overflow. 512 of 2048 bytes
+    /// gives 25. An unknown size gives 0.
+    /// </summary>
+    public int getPercentRead()    {
+        if (mSizeInBytes > 0){
+            return (int) ((mBytesRead * 100) / mSizeInBytes);
+        }else{
+            return 0;
+        }
+    }
+    
+    [return:MarshalAs(UnmanagedType.U1)]
+    public bool isFinished(){
+        return mIsFinished;
+    }
+
+    [return:MarshalAs(UnmanagedType.U1)]
+    public bool isSuccessfull(){
+        return mSuccess;
+    }
+
+    public void resume(){
+        if (!(mMyThread == null)){
+            // Thread.Resume is obsolete and throws if the thread is not suspended.
+            mMyThread.Resume();
+        }
+    }
+    
+    public void cancel(){
+        mCancel = true;
+    }
+    
+    /// <summary>
+    /// Always reports false, whatever mIsPaused holds.
+    /// </summary>
+    [return:MarshalAs(UnmanagedType.U1)]    
+    public bool isPaused(){
+        return false;
+    }
+
+    public int getIdleTimeSeconds(){
+        TimeSpan timeSpent;
+        DateTime timeNow = DateTime.UtcNow;
+        timeSpent = timeNow.Subtract(mLastReadTime);
+        return (int)timeSpent.TotalSeconds;
+    }
+
+    public string getURL(){
+        return mURL;
+    }
+    
+    public string getDestinationPath(){
+        return mDestinationPath;
+    }
+    
+    /// <summary>
+    /// -1 turns off the limit. The size is compared in whole KB, so with a limit of 100 a file of
+    /// 100.9 KB still passes.
+    /// </summary>
+    [return:MarshalAs(UnmanagedType.U1)] 
+    public bool isAboveMaxSize(){
+        if (mMaxSize == -1){
+            //if no min max
+            return false;
+        }
+        if (this.getSizeInKBytes() > mMaxSize){
+            return true;
+        }else{
+            return false;
+        }
+    }
+    
+    [return:MarshalAs(UnmanagedType.U1)] 
+    public bool isUnderMinSize(){
+        if (mMinSize == -1){
+            //if no min min
+            return false;
+        }        
+        if (this.getSizeInKBytes() < mMinSize){
+            return true;
+        }else{
+            return false;
+        }
+    }
+    
+    [return:MarshalAs(UnmanagedType.U1)] 
+    public bool isSkipped(){
+        return mSkipped;
+    }
+
+    public void setTimeOutLimit(int mSeconds){
+        mTimeOutLimit = mSeconds;
+    }
+    
+    public int getTimeOutLimit(){
+        return mTimeOutLimit;
+    }
+    
+    
+     public void setReferer(string aReferer){
+        mReferer = aReferer;
+     }
+    
+     public string getReferer(){
+        return mReferer;
+     }   
+
+     public string getMimeType(){
+        return mMimeType;
+     }
+
+    public void addOnDownloadFinished(EventHandler handler){
+        // Delegate.Combine and Remove return new delegates. Nothing here is locked, so adding and
+        // removing from different threads can lose an update.
+        mFinishedEventHandler = (EventHandler) System.Delegate.Combine(mFinishedEventHandler, handler);
+    }
+    
+    
+    public void removeOnDownloadFinished(EventHandler handler){
+        mFinishedEventHandler = (EventHandler) System.Delegate.Remove(mFinishedEventHandler, handler);
+    }
+    
+    
+    public void addOnDownloadTimeout(EventHandler handler){
+        mTimeoutEventHandler = (EventHandler) System.Delegate.Combine(mTimeoutEventHandler, handler);
+    }
+    
+    
+    public void removeOnDownloadTimeout(EventHandler handler){ 
+        mTimeoutEventHandler = (EventHandler) System.Delegate.Remove(mTimeoutEventHandler, handler);
+    }
+    
+#endregion
+
+    [return:MarshalAs(UnmanagedType.U1)] 
+    private bool isUnderMaxImageDimensions(Size aSize){
+        // A zero width or height in the maximum means that side has no upper limit.
+        if (((aSize.Width > mMaximumImageSizeRestriction.Width) && (mMaximumImageSizeRestriction.Width != 0))
+            || ((aSize.Height > mMaximumImageSizeRestriction.Height) && (mMaximumImageSizeRestriction.Height != 0))){
+            return false;
+        }else{
+            return true;
+        }
+    }
+
+    [return:MarshalAs(UnmanagedType.U1)] 
+    private bool isOverMinImageDimensions(Size aSize){
+        // The minimum has no zero escape. Both sides must reach it, so a minimum of 1x1 accepts
+        // any non-empty image.
+        if ((aSize.Width >= mMinimumImageSizeRestriction.Width)
+            && (aSize.Height >= mMinimumImageSizeRestriction.Height)) {
+            return true;
+        }else{
+            return false;
+        }
+    }
+    
+    [return:MarshalAs(UnmanagedType.U1)] 
+    private bool isImageDimensionsSet(){
+        // Treats all four sides equal to 1 as "no dimension limits". Any other value, including
+        // all zeros, counts as set.
+        if (mMinimumImageSizeRestriction.Height == 1
+            && mMinimumImageSizeRestriction.Width == 1
+            && mMaximumImageSizeRestriction.Height == 1
+            && mMaximumImageSizeRestriction.Width == 1)
+        {
+            return false;
+        }else{
+            return true;
+        }
+    }
+
+
+    //set the public status text and color
+    private void setStatus(int aStatus)    {
+        // Web pages keep their earlier status and colour. Codes not listed leave both unchanged.
+        if (!mIsWebpage) {
+            switch (aStatus)
+            {
+                case DownloaderStatus.STARTED:
+                    mPublicStatus = sSTATUS_INITIALIZING;
+                    ForeColor = Color.Green;
+                    break;
+                case DownloaderStatus.REQUESTING_HEADER:
+                    mPublicStatus = sSTATUS_REQUESTING_HEADER;
+                    ForeColor = Color.DarkGreen;
+                    break;
+                case DownloaderStatus.HEADER_READ:
+                    mPublicStatus = sSTATUS_HEADER_READ;
+                    ForeColor = Color.Green;
+                    break;
+                case DownloaderStatus.DOWNLOADING_STREAM:
+                    mPublicStatus = sSTATUS_READING_STREAM;
+                    ForeColor = Color.DarkGreen;
+                    break;
+                case DownloaderStatus.SNIFFING_DIMENSIONS:
+                    mPublicStatus = sSTATUS_SNIFFING_DIMENSIONS;
+                    ForeColor = Color.DarkGreen;
+                    break;
+                case DownloaderStatus.SKIPPED:
+                    mPublicStatus = sSTATUS_SKIPPING;
+                    ForeColor = Color.Orange;
+                    break;
+                case DownloaderStatus.FAILED:
+                    mPublicStatus = sSTATUS_FAILED;
+                    ForeColor = Color.Red;
+                    break;
+                default:
+                    break;
+            }
+        }    
+    }
+    
+    // status descriptions
+    private static string sSTATUS_INITIALIZING = "Waiting";
+    private static string sSTATUS_REQUESTING_HEADER = "Requesting Header";
+    private static string sSTATUS_HEADER_READ = "Header Read";
+    private static string sSTATUS_READING_STREAM = "Downloading";
+    private static string sSTATUS_SNIFFING_DIMENSIONS = "Sniffing Dimensions";
+    private static string sSTATUS_SKIPPING = "Skipped";
+    private static string sSTATUS_FAILED = "Failed";
+    
+}

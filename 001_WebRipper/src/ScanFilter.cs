@@ -1,0 +1,46 @@
+using System.Runtime.InteropServices;
+
+/// <summary>
+/// One content filter. Its type is compared against EnumFilterType values, and its extensions feed
+/// the lists that FilterManager builds.
+/// </summary>
+public class ScanFilter{
+    private string mFilterName;
+    private string[] mExtensions;
+    private int mFilterType;
+    private bool mIsSelected;
+    private string mMIMEType;
+    private string mCategory;
+    
+    /// <summary>
+    /// Returns the stored array itself, so changes made by the caller change the filter.
+    /// </summary>
+    public string[] getValidExtensions(){
+        return mExtensions;
+    }
+
+    public int getFilterType(){
+        return mFilterType;
+    }
+
+    public string getFilterName(){
+        return mFilterName;
+    }
+
+    [return:MarshalAs(UnmanagedType.U1)] 
+    public bool isSelected(){
+        return mIsSelected;
+    }
+
+    public void setSelected([MarshalAs(UnmanagedType.U1)] bool aSelected){
+        mIsSelected = aSelected;
+    }
+
+    public string getMIMEType(){
+        return mMIMEType;
+    }
+    
+    public string getCategory(){
+        return mCategory;
+    }
+}

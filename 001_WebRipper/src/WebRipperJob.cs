@@ -1,0 +1,511 @@
+using System;
+using System.Collections;
+using System.Drawing.Imaging;
+using System.Drawing;
+using System.Net;
+using System.Windows.Forms;
+
+using Microsoft.Win32;
+using Win32Wrappers;
+
+internal partial class WebRipperJob : System.Windows.Forms.ListViewItem
+{	
+	#region Delegates and Events
+
+	private System.EventHandler mPictureDownloadedEventHandler;
+	private System.EventHandler mStatusUpdateEventHandler;
+	
+	private System.EventHandler mJobIconDownloaded;
+
+	#endregion	
+
+	public const int CWebRipperJobState_Waiting = 0;
+	public const int CWebRipperJobState_Cancelling = 1;
+	public const int CWebRipperJobState_Running = 2;
+	public const int CWebRipperJobState_Finishing = 3;
+	public const int CWebRipperJobState_Scanning = 4;
+	public const int CWebRipperJobState_Finished = 5;
+	public const int CWebRipperJobState_Paused = 7;
+
+	/// <summary>
+	/// Builds a job in the Waiting state and wires it to a new scanner that shares its cookie
+	/// container.
+	/// </summary>
+	public WebRipperJob (String aFriendlyName, ArrayList aStartAddresses, int aMaxPagesToScan, int aSubLevels, int aRestriction, int aDownloadRestriction, FilterManager aFilterManager, int aMinItemSize, int aMaxItemSize)
+	{
+		mIsSearchJob = false;
+		mFavIconDownloadInProgress = false;
+		mCancelCalled = false;
+		mScannerFinished = false;
+		mJobName = aFriendlyName;
+		
+		mJobState = CWebRipperJobState_Waiting;
+		
+		mDownloadListPointer = 0;
+		mFailedItemCount = 0;
+		mSkippedItemCount = 0;
+		mSucessfullItemCount = 0;
+		mGUIupdateCount = 0;
+		mReferingPageCounter = 0;
+		
+		mDownloadKeywordFilters = null;
+		mSpiderKeywordFilters = null;
+		
+		// This creates a separate list item that is discarded; the job itself is the list item.
+		new ListViewItem ();
+
+		mMinItemSize = aMinItemSize;
+		mMaxItemSize = aMaxItemSize;
+		mFilterManager = aFilterManager;
+	
+		mDestinationFolder = ConfigurationManager.get ().getDownloadFolder();
+		mSiteScanner = new SiteScanner (aStartAddresses, mDestinationFolder, aMaxPagesToScan, aSubLevels, aRestriction, aDownloadRestriction, mFilterManager);
+		mSiteScanner.addOnScannerFinished (new EventHandler (onSiteScannerFinished));
+		mSiteScanner.addOnPageScanned (new EventHandler (onPageScanned));
+		mSiteScanner.addOnStatusChanged(new EventHandler (onScannerStatusChanged));
+		
+		mTimeoutSecs = ConfigurationManager.get ().getSecondsBeforeDownloadTimeout ();
+		mDownloadThreads = new ArrayList (ConfigurationManager.get ().getMaximumThreadsPerJob ());
+		mDownloadList = new ArrayList ();
+		
+		// Cookies are taken for the first start address only, and that container is shared with
+		// the scanner.
+		System.Uri aUri = new System.Uri ((String) aStartAddresses[0]);
+		mCookies = WinInet.GetCookieContainerForUrl (aUri);
+		int test = mCookies.Count;
+		
+		mSiteScanner.setCookieContainer (mCookies);
+	}
+	
+	public void  setDownloadKeywordFilters (ArrayList aFilters)
+	{
+		mDownloadKeywordFilters = aFilters;
+	}
+
+	public ArrayList getDownloadKeywordFilters ()
+	{
+		return mDownloadKeywordFilters;
+	}
+
+	public void  setSpiderKeywordFilters (ArrayList aFilters)
+	{
+		mSpiderKeywordFilters = aFilters;
+	}
+
+	public ArrayList getSpiderKeywordFilters ()
+	{
+		return mSpiderKeywordFilters;
+	}
+
+	public SiteScanner getSiteScanner ()
+	{
+		return mSiteScanner;
+	}
+	
+	public String getJobName ()
+	{
+		return mJobName;
+	}
+	
+	public int getDownloadThreadCount ()
+	{
+		return mDownloadThreads.Count;
+    }
+	
+	public FilterManager getFilterManager ()
+	{
+		return mFilterManager;
+	}
+
+	public bool existsDownloader (HttpDownloader downloader)
+	{
+		return mDownloadThreads.Contains (downloader);
+	}
+
+	public int getTotalItemCount()
+	{
+		return mSiteScanner.getFileLinksFound ();
+	}
+	
+	 /// <summary>
+	 /// In-flight downloads plus file links not yet handed out. Example: 3 threads, 40 items,
+	 /// pointer at 25 gives 3 + 15 = 18.
+	 /// </summary>
+	 public int getRemainingItemCount()
+	 {
+		  if (mDownloadList != null)
+		  {
+			return mDownloadThreads.Count + (mTotalItemCount - mDownloadListPointer);
+		  }
+		  else
+		  {
+			    return 0;
+		  }
+	 }
+	 
+	 public int getFailedItemCount()
+	 {
+		 return mFailedItemCount;
+	 }
+	 
+	 public int getSuccessfullItemCount()
+	 {
+		 return mSucessfullItemCount;
+	 }
+	 
+	 public int getSkippedItemCount()
+	 {
+		 return mSkippedItemCount;
+	 }
+	 
+	public int getCurrentJobState()
+	{
+		return mJobState;
+	}
+	
+	public int getPagesScanned()
+	{
+		if (mSiteScanner != null)
+			return mSiteScanner.getPagesScanned ();
+			else
+				return 0;
+	}
+
+	public int getPagesFound ()
+	{
+		if (mSiteScanner != null)
+			return mSiteScanner.getPageLinksFound ();
+			else
+				return 0;
+	}
+
+	public int getMaxPages()
+	{
+		if (mSiteScanner != null)
+			return mSiteScanner.getMaxPages ();
+			else
+				return 0;
+	}
+	   
+	public int getCurrentLevel()
+	{
+		if (mSiteScanner != null)
+			return mSiteScanner.getCurrentLevel ();
+			else
+				return 0;
+	}
+
+	public int getMaxLevels()
+	{
+		if (mSiteScanner != null)
+			return mSiteScanner.getMaxLevels ();
+			else
+				return 0;
+	}
+	
+	/// <summary>
+	/// A cancel counts as finished at once. Otherwise the scanner must be done, every listed item
+	/// handed out and no download thread left. A true result also sets the state to Finished.
+	/// </summary>
+	public bool isJobFinished()
+	{
+		if (mCancelCalled || (mScannerFinished && (mDownloadListPointer >= mDownloadList.Count) && (mDownloadThreads.Count == 0)) )
+		{
+			mJobState = CWebRipperJobState_Finished;
+			return true;
+		}		
+		return false;
+	}
+	
+	/// <summary>
+	/// Waiting, Finished and Paused count as idle.
+	/// </summary>
+	public bool isWorking ()
+	{
+		if ( (mJobState == CWebRipperJobState_Running) || (mJobState == CWebRipperJobState_Finishing) || (mJobState == CWebRipperJobState_Cancelling) || (mJobState == CWebRipperJobState_Scanning))
+		{
+			return true;
+		}
+		else
+			return false;
+    }
+
+	public bool isPaused()
+	{
+		return (mJobState == CWebRipperJobState_Paused);
+	}
+
+	public String getDestinationFolder()
+	{
+		return mDestinationFolder;
+	}
+
+	public void  setMinimumImageRestrictions (System.Drawing.Size aSize)
+	{
+		mMinimumImageSizeRestriction = aSize;
+	}
+	
+	public void setMaximumImageRestrictions(System.Drawing.Size aSize)
+	{
+		mMaximumImageSizeRestriction = aSize;
+	}
+
+	/// <summary>
+	/// Unfinished downloaders are not counted. A download whose header was never read counts as
+	/// failed. Skipped is checked before success.
+	/// </summary>
+	public void  onDownloadThreadFinished (System.Object sender, System.EventArgs e)
+	{
+		if (sender != null && ((HttpDownloader) sender).isFinished ())
+		{
+			if (((HttpDownloader) sender).isHeaderRead ())
+			{
+				if (((HttpDownloader) sender).isSkipped ())
+				{ 
+					mSkippedItemCount += 1; 
+				}
+				else if (!((HttpDownloader) sender).isSuccessfull())
+				{
+					mFailedItemCount += 1;
+				}
+				else
+				{
+					mSucessfullItemCount += 1;
+					ArrayList filterList = mFilterManager.getFilters ();
+					for (int i = 0; i < filterList.Count; i++)
+					{
+						ScanFilter filter = (ScanFilter) filterList[i];
+						// Only successful files ending with an extension of a selected text-write
+						// filter are recorded as downloaded pictures and raise the picture event,
+						// once per matching extension.
+						if (filter.isSelected () && (filter.getFilterType () == ScanFilter.ScanFilterType.Txt_Write_String_to_File))
+						{
+							String[] extensions = filter.getValidExtensions ();
+							for (int extCount = 0; extCount < extensions.Length; extCount++)
+							{
+								if (((HttpDownloader) sender).getDestinationPath ().EndsWith (extensions[extCount]))
+								{
+									ConfigurationManager.get ().setLastDownloadedPicturePath (((HttpDownloader) sender).getDestinationPath ());
+									this.mLastDownloadedPicture = ((HttpDownloader) sender).getDestinationPath ();
+									
+									if (mDownloadedPictures == null)
+									{
+										mDownloadedPictures = new ArrayList ();
+									}
+									
+									mDownloadedPictures.Add (((HttpDownloader) sender).getDestinationPath ());
+									
+									if (mPictureDownloadedEventHandler != null)
+										mPictureDownloadedEventHandler.Invoke (this, null);
+								}
+							}
+						}
+					}
+				}
+			}
+			else
+			{
+				mFailedItemCount += 1;
+			}
+			
+			// Bytes are added for every finished downloader, including failed and skipped ones,
+			// before it is disposed and taken out of the pool.
+			mTotalDownloadedKb = ((HttpDownloader) sender).getDownloadedKBytes() + mTotalDownloadedKb;
+			((HttpDownloader) sender).dispose ();
+			removeDownloadThread ((HttpDownloader) sender);
+		}
+		if (isJobFinished ())
+		{
+			mJobState = CWebRipperJobState_Finished;
+        }
+   }
+
+   public void  onSiteScannerFinished (System.Object sender, System.EventArgs e)
+   {		
+	   mScannerFinished = true;
+   }
+
+   /// <summary>
+   /// Shares the scanner's live file list instead of copying it, so mTotalItemCount can lag behind
+   /// its Count until the next page event.
+   /// </summary>
+   public void  onPageScanned (System.Object sender, System.EventArgs e)
+   {	
+	   mDownloadList = mSiteScanner.getFileLinkList ();
+	   mTotalItemCount = mDownloadList.Count;
+   }
+   
+   public void  onScannerStatusChanged (System.Object sender, System.EventArgs e)
+   {
+	   this.mLastStatusUpdateString = mSiteScanner.getCurrentStatus ();
+	   if (mStatusUpdateEventHandler != null)
+		   mStatusUpdateEventHandler (this, null);
+   }
+
+   public void  addOnPictureDownloaded (System.EventHandler handler)
+   {
+	   mPictureDownloadedEventHandler = (System.EventHandler) System.Delegate.Combine (mPictureDownloadedEventHandler, handler);
+   }
+
+   public void  removeOnPictureDownloaded (System.EventHandler handler)
+   {
+	   mPictureDownloadedEventHandler = (System.EventHandler) System.Delegate.Remove (mPictureDownloadedEventHandler, handler);
+   }
+	
+   public void  addOnStatusChanged (System.EventHandler handler)
+   {
+	   mStatusUpdateEventHandler = (System.EventHandler) System.Delegate.Combine (mStatusUpdateEventHandler, handler);
+   }
+	
+   public void  addOnIconDownloaded (System.EventHandler handler)
+   {
+	   mJobIconDownloaded = (System.EventHandler) System.Delegate.Combine (mJobIconDownloaded, handler);
+   }
+
+   public String getLastDownloadedPictureFileName ()
+   {
+	   return this.mLastDownloadedPicture;
+   }
+   
+    public String getStatus ()
+    {
+        return mLastStatusUpdateString;
+    }
+	   
+    /// <summary>
+    /// The sum of the current rates of active threads, not an average; it is 0 when no thread runs.
+    /// </summary>
+    public float getJobKbs()
+    {
+        float avgSpeed = 0.0f;
+        for (int i = 0; i < mDownloadThreads.Count; i++)
+        {
+            avgSpeed += ((HttpDownloader) mDownloadThreads[i]).getKBSec ();
+        }
+        return avgSpeed;
+    }
+	   
+   /// <summary>
+   /// Adds the scanner's page bytes to the bytes from this job's file downloads.
+   /// </summary>
+   public long getTotalDownloadedKB ()
+   {
+	   return mSiteScanner.getTotalDownloadedKb () + mTotalDownloadedKb;
+   }
+	   
+   public Icon getFavoriteIcon ()
+   {
+	   return mFavoriteIcon;
+   }
+
+   public bool isSearchJob ()
+   {
+	   return mIsSearchJob;
+   }
+   
+   public void  setIsSearchJob (bool aIsSearchJob)
+   {
+	   mIsSearchJob = aIsSearchJob;
+   }
+	
+   public void  cleanEmptyFolders ()
+   {
+	   Utility.recursivelyDeleteEmptyFolders (getJobDirectory ());
+   }
+	
+   public ArrayList getDownloadedPictures ()
+   {
+	   return mDownloadedPictures;
+   }
+   
+   /// <summary>
+   /// Throws if no picture has been recorded yet, since the list is only created on the first
+   /// picture.
+   /// </summary>
+   public void  clearDownloadedPictures ()
+   {
+	   mDownloadedPictures.Clear ();
+   }
+	
+   private void  setCurrentStatus (String status)
+   {
+	   mLastStatusUpdateString = status;
+	   if (mStatusUpdateEventHandler != null)
+		   mStatusUpdateEventHandler (this, null);
+   }
+   
+
+   /// <summary>
+   /// A null thread list counts as full, so no new download is started.
+   /// </summary>
+   private bool isDownloadThreadPoolFull ()
+   {	   
+	   if ((mDownloadThreads != null) && (mDownloadThreads.Count < ConfigurationManager.get ().getMaximumThreadsPerJob ()))
+	   {
+		   return false;
+	   }
+	   else
+	   {
+		   return true; 
+	   }
+   }
+   
+   private void  addDownloadThread (HttpDownloader downloader)
+   {
+	   mDownloadThreads.Add (downloader);
+   }
+   
+   private void  removeDownloadThread (HttpDownloader downloader)
+   {
+	   mDownloadThreads.Remove (downloader);
+   }
+
+	private String mJobName;
+	
+	public CookieContainer mCookies;
+	
+	private ArrayList mDownloadList;
+	
+	private FilterManager mFilterManager;
+	private bool mIsSearchJob;
+	private int mJobState;
+	private int mDownloadListPointer;
+	private Icon mFavoriteIcon;
+	
+	private bool mFavIconDownloadInProgress;
+	
+	private int mTotalItemCount;
+	private int mFailedItemCount;
+	private int mSkippedItemCount;
+	private int mSucessfullItemCount;
+	private int mMinItemSize;
+	private int mMaxItemSize;
+	private bool mCancelCalled;
+
+	private int mGUIupdateCount;
+	private System.Threading.Thread mMyThread;
+	
+	private int mTimeoutSecs;
+	private long mTotalDownloadedKb;
+	private String mLastDownloadedPicture;
+	private ArrayList mDownloadedPictures;
+	private String mLastStatusUpdateString;
+	
+	private System.Drawing.Size mMinimumImageSizeRestriction;
+	private System.Drawing.Size mMaximumImageSizeRestriction;
+		
+	private ArrayList mDownloadThreads;
+	private SiteScanner mSiteScanner;
+	private bool mScannerFinished;
+	private String mDestinationFolder;
+	private System.Windows.Forms.ListViewItem mListViewItem;
+	
+	private int mReferingPageCounter;
+	private String mLastReferingPage;
+	
+	private String mUsername;
+	private String mPassword;
+	
+	private ArrayList mDownloadKeywordFilters;
+	private ArrayList mSpiderKeywordFilters;
+}
