@@ -7,6 +7,12 @@ class DownloadedFile
 	string mOriginatingWebPage;
 	string mDownloadDestination;
 
+	public DownloadedFile( string aUrl, string aOriginatingWebPage )
+	{
+		mUrl = aUrl;
+		mOriginatingWebPage = aOriginatingWebPage;
+	}
+
 	public string getUrl()
 	{
 		return mUrl;

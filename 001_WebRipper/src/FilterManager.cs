@@ -17,6 +17,36 @@ public class FilterManager{
     private ArrayList mItemExtensionList;
     private ArrayList mExcludeList;
     
+    /// <summary>
+    /// The filter file that ships beside the program; tests and tries may point it at a copy.
+    /// </summary>
+    public static string sFilterFile = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "filters.xml");
+
+    /// <summary>
+    /// Loads the filters and, for each searchable category, its search engine element from the
+    /// filter file.
+    /// </summary>
+    public FilterManager(){
+        mFilters = new ArrayList();
+        mSearchableCategories = new Hashtable();
+        mMimetypeHash = new Hashtable();
+        // No link starts with a space, so by default no picture link is ignored.
+        mIgnoreAddress = " ";
+        XmlDocument document = new XmlDocument();
+        document.Load(sFilterFile);
+        foreach (XmlElement element in document.DocumentElement.GetElementsByTagName("filter")){
+            int type = (int)typeof(EnumFilterType).GetField(element.GetAttribute("type")).GetValue(null);
+            ScanFilter filter = new ScanFilter(element.GetAttribute("name"),
+                element.GetAttribute("extensions").Split(new char[]{' '}, StringSplitOptions.RemoveEmptyEntries),
+                type, element.GetAttribute("selected") == "true", element.GetAttribute("mime"), element.GetAttribute("category"));
+            mFilters.Add(filter);
+            mMimetypeHash[filter.getMIMEType()] = filter;
+        }
+        foreach (XmlElement element in document.DocumentElement.GetElementsByTagName("searchengine")){
+            mSearchableCategories[element.GetAttribute("category")] = element;
+        }
+    }
+
     public ArrayList getFilters(){
         return mFilters;
     }

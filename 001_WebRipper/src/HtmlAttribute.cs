@@ -11,6 +11,20 @@ partial class HtmlAttribute
 	static char[] mDelimiters;
 	bool mParsedSuccessfully = false;
 
+	static HtmlAttribute()
+	{
+		mDelimiterString = "=";
+		mDelimiters = mDelimiterString.ToCharArray();
+	}
+
+	/// <summary>
+	/// Example String: href="/a.html"
+	/// </summary>
+	public HtmlAttribute( string aAttributeString )
+	{
+		parse( aAttributeString );
+	}
+
 	public string getName()
 	{
 		return mAttributeName;
@@ -41,6 +55,17 @@ partial class HtmlAttribute
 				mParsedSuccessfully = true;
 		}
 		return mParsedSuccessfully;	
+	}
+
+	/// <summary>
+	/// Takes off one pair of surrounding double or single quotes.
+	/// </summary>
+	private string removeValueWrapper( string aValue )
+	{
+		if( aValue.Length >= 2 && ( ( aValue.StartsWith( "\"" ) && aValue.EndsWith( "\"" ) )
+			|| ( aValue.StartsWith( "'" ) && aValue.EndsWith( "'" ) ) ) )
+			return removeEndCharacters( 1, removeStartCharacters( 1, aValue ) );
+		return aValue;
 	}
 
 	/// <summary>

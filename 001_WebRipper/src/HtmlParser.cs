@@ -3,7 +3,7 @@ using System.Collections;
 using System.Globalization;
 using System.Windows.Forms;
 
-partial class HtmlParser
+partial class HtmlParser : HtmlParser2
 {
 	
 	string[] mHtmlContent, mHtmlContentLower;
@@ -57,6 +57,7 @@ partial class HtmlParser
 	#region CONSTRUCTOR
 
 	public HtmlParser(string aJobStartAddress, string aHtmlContent, string aSourceAddress, FilterManager aFilterManager)
+		: base( aHtmlContent, aJobStartAddress, aSourceAddress )
 	{
 		// The invariant culture's CompareInfo keeps the case-insensitive searches below the same
 		// on every machine culture.
@@ -88,6 +89,20 @@ partial class HtmlParser
 		mPageDomain = mSourceAddress.GetLeftPart( UriPartial.Authority ) ;
 		mJobDomain = new Uri( aJobStartAddress ).GetLeftPart( UriPartial.Authority ) ;
 
+	}
+
+	/// <summary>
+	/// A parser of no content, which makes the links of the page aSourceAddress valid for
+	/// LinkFactory.sCreateValidLink. With no web page extensions, text before the first "/" that
+	/// holds a dot is read as a host name.
+	/// </summary>
+	internal HtmlParser( string aSourceAddress ) : base( "", aSourceAddress, aSourceAddress )
+	{
+		mCompareInfo = CultureInfo.InvariantCulture.CompareInfo;
+		mWebpageExtensionList = new ArrayList();
+		mSourceAddress = new Uri( new Uri( aSourceAddress ).AbsoluteUri );
+		mBasePath = getBasePath( );
+		mPageDomain = mSourceAddress.GetLeftPart( UriPartial.Authority );
 	}
 	#endregion 
 
@@ -503,24 +518,93 @@ partial class HtmlParser
 	}
 	string stripFileNameFromLink( string aLink )
 	{
-		Uri lPageUri = new Uri( aLink ) ;
-		string lDomain = lPageUri.GetLeftPart( UriPartial.Authority ) ;
+		return LinkFactory.sStripFileNameFromLink( aLink ) ;
+	}
 
-		
-		string[] lSegments = lPageUri.Segments ;
-		int lNumSegments = lSegments.Length ;
-		string lPath = lDomain;
-
-		if ( ! lSegments[ lSegments.Length - 1 ].EndsWith( sFWDSLASHStr ) )
+	/// <summary>
+	/// The absolute address of a link found on this page, or null for none: scripting is taken
+	/// off, mail and script links give none, a link that starts with a host name gets "http://",
+	/// "../" goes up from the page's folder, "/" starts at the page's domain, and any other link
+	/// is taken from the folder of the base path (a base tag, else the page's own path).
+	/// </summary>
+	internal string makeValidLink( string aLink )
+	{
+		if ( aLink == null )
 		{
-			--lNumSegments ;
+			return null ;
+		}
+		string lLink = this.stripScripting( aLink.Trim( ) ).Trim( ) ;
+		string lLower = lLink.ToLower( ) ;
+		if ( lLink.Length == 0 || lLower.StartsWith( sMAILTOStr ) || lLower.StartsWith( sJAVASCRIPTStr ) )
+		{
+			return null ;
+		}
+		lLink = lLink.Replace( sBACKSLASHStr, sFWDSLASHStr ) ;
+
+		if ( ! lLower.StartsWith( sHTTPFullStr ) && ! lLower.StartsWith( "https://" ) )
+		{
+			if ( this.isDomainInLink( lLink ) )
+			{
+				lLink = sHTTPFullStr + lLink ;
+			}
+			else if ( lLink.StartsWith( sDOTDOTSLASHStr ) )
+			{
+				lLink = this.makeValidFolderUpLink( this.mSourceAddress.AbsoluteUri, lLink ) ;
+			}
+			else if ( lLink.StartsWith( sFWDSLASHStr ) )
+			{
+				lLink = this.mPageDomain + lLink ;
+			}
+			else
+			{
+				if ( lLink.StartsWith( sDOTSLASHStr ) )
+				{
+					lLink = lLink.Substring( sDOTSLASHStr.Length ) ;
+				}
+				string lBase = this.mBasePath ;
+				if ( ! lBase.ToLower( ).StartsWith( sHTTPStr ) )
+				{
+					lBase = this.mPageDomain + lBase ;
+				}
+				lLink = this.stripFileNameFromLink( lBase ) + lLink ;
+			}
 		}
 
-		for ( int i = 0 ; i < lNumSegments ; ++i )
+		Uri lUri ;
+		if ( ! Uri.TryCreate( lLink, UriKind.Absolute, out lUri ) )
 		{
-			lPath = lPath + lSegments[i] ;
+			return null ;
 		}
-		return lPath ;
+		return lUri.AbsoluteUri ;
+	}
+
+	/// <summary>
+	/// The addresses written inside javascript in an href or onclick attribute, taken out with
+	/// stripScripting; null when there are none. The caller makes them valid and applies the
+	/// restriction.
+	/// </summary>
+	ArrayList getAllScriptSiteLinks( int aRestriction )
+	{
+		ArrayList lLinks = null ;
+		string[] lAttributes = { sHREFATTRStr, "onclick" } ;
+		for ( int i = 0 ; i < lAttributes.Length ; ++i )
+		{
+			ArrayList lValues = this.getAllAttributesOfType( lAttributes[i] ) ;
+			for ( int k = 0 ; lValues != null && k < lValues.Count ; ++k )
+			{
+				string lValue = (string) lValues[k] ;
+				string lLink = this.stripScripting( lValue ) ;
+				if ( lLink != lValue )
+				{
+					if ( lLinks == null )
+					{
+						lLinks = new ArrayList( ) ;
+					}
+					lLinks.Add( lLink ) ;
+				}
+			}
+		}
+		return lLinks ;
 	}
 
 	/// <summary>

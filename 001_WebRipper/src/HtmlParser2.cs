@@ -122,6 +122,25 @@ partial class HtmlParser2
 	}
 
 	/// <summary>
+	/// One HtmlTag for each tag written between &lt; and &gt;.
+	/// </summary>
+	private void parse( string aHtmlContent )
+	{
+		mTags = new ArrayList();
+		int lStart = aHtmlContent.IndexOf( '<' );
+		while( lStart != -1 )
+		{
+			int lEnd = aHtmlContent.IndexOf( '>', lStart + 1 );
+			if( lEnd == -1 )
+				break;
+			string lTag = aHtmlContent.Substring( lStart + 1, lEnd - lStart - 1 ).Trim();
+			if( lTag.Length > 0 )
+				mTags.Add( new HtmlTag( lTag ) );
+			lStart = aHtmlContent.IndexOf( '<', lEnd + 1 );
+		}
+	}
+
+	/// <summary>
 	/// The strings are merged into the same hashtable that was passed in. If either argument is
 	/// null, this returns null and changes nothing.
 	/// </summary>

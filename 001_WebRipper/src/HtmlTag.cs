@@ -17,6 +17,49 @@ partial class HtmlTag
 		parse( aTagString );
 	}
 
+	/// <summary>
+	/// The name is the first token, lowercased; each further token, split on white space outside
+	/// quotes, becomes an attribute when it parses successfully.
+	/// </summary>
+	private void parse( string aTagString )
+	{
+		mAttributes = new ArrayList();
+		string lTag = aTagString.Trim();
+		if( lTag.EndsWith( "/" ) )
+			lTag = lTag.Substring( 0, lTag.Length - 1 );
+
+		ArrayList lTokens = new ArrayList();
+		int lStart = 0;
+		char lQuote = (char)0;
+		for( int i = 0; i <= lTag.Length; i++ )
+		{
+			char c = i < lTag.Length ? lTag[ i ] : ' ';
+			if( lQuote != 0 )
+			{
+				if( c == lQuote )
+					lQuote = (char)0;
+			}
+			else if( c == '"' || c == '\'' )
+				lQuote = c;
+			else if( Char.IsWhiteSpace( c ) )
+			{
+				if( i > lStart )
+					lTokens.Add( lTag.Substring( lStart, i - lStart ) );
+				lStart = i + 1;
+			}
+		}
+		if( lQuote != 0 && lStart < lTag.Length )
+			lTokens.Add( lTag.Substring( lStart ) );
+
+		mTagName = lTokens.Count > 0 ? ((string)lTokens[ 0 ]).ToLower() : "";
+		for( int i = 1; i < lTokens.Count; i++ )
+		{
+			HtmlAttribute lAttribute = new HtmlAttribute( (string)lTokens[ i ] );
+			if( lAttribute.isParsedSuccessfully() )
+				mAttributes.Add( lAttribute );
+		}
+	}
+
 	public string getName()
 	{
 		return mTagName;

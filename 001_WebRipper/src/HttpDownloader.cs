@@ -48,9 +48,66 @@ internal partial class HttpDownloader : ListViewItem {
     private EventHandler mFinishedEventHandler;
     private EventHandler mTimeoutEventHandler;
 
+    /// <summary>
+    /// Finish handlers of all downloaders run one at a time, so the scanner's and the jobs' counts
+    /// and lists are changed by one thread at a time.
+    /// </summary>
+    private static object sFinishLock = new object();
+
+    /// <summary>
+    /// A download of aURL, into aDestinationPath (null for a page read as text), skipped outside
+    /// aMinSize and aMaxSize KB (-1 for none), that times out after aTimeOut idle seconds.
+    /// </summary>
+    public HttpDownloader(string aURL, string aDestinationPath, int aMinSize, int aMaxSize, int aTimeOut){
+        mURL = aURL;
+        mDestinationPath = aDestinationPath;
+        mMinSize = aMinSize;
+        mMaxSize = aMaxSize;
+        mTimeOutLimit = aTimeOut;
+        mMinimumImageSizeRestriction = new Size(1, 1);
+        mMaximumImageSizeRestriction = new Size(1, 1);
+        mStartTimeStamp = DateTime.Now;
+        mLastReadTime = DateTime.UtcNow;
+        setStatus(DownloaderStatus.STARTED);
+        updateListViewItem();
+    }
+
 //------
 
 #region "Public methods"
+    /// <summary>
+    /// The row of the Downloads tab: status, address and percent read.
+    /// </summary>
+    public void updateListViewItem(){
+        Text = mPublicStatus;
+        while (SubItems.Count < 3){
+            SubItems.Add("");
+        }
+        SubItems[1].Text = mURL;
+        SubItems[2].Text = getPercentRead() + "%";
+    }
+
+    public void pause(){
+        if (mMyThread != null && mMyThread.IsAlive){
+            mIsPaused = true;
+            mMyThread.Suspend();
+        }
+    }
+
+    /// <summary>
+    /// Closes the response and the streams.
+    /// </summary>
+    public void dispose(){
+        if (mInStream != null) mInStream.Close();
+        if (mFileStream != null) mFileStream.Close();
+        if (mMemoryStream != null) mMemoryStream.Close();
+        if (mMyResponse != null) mMyResponse.Close();
+        mInStream = null;
+        mFileStream = null;
+        mMemoryStream = null;
+        mMyResponse = null;
+    }
+
     public void setMinimumImageRestrictions(Size aSize){
         mMinimumImageSizeRestriction = aSize;
     }
@@ -160,6 +217,10 @@ internal partial class HttpDownloader : ListViewItem {
     
     public void cancel(){
         mCancel = true;
+        HttpWebRequest request = mMyRequest;
+        if (request != null){
+            request.Abort();
+        }
     }
     
     /// <summary>
@@ -302,6 +363,129 @@ internal partial class HttpDownloader : ListViewItem {
         }
     }
 
+
+    /// <summary>
+    /// Downloads mURL, trying again as often as the settings say, then raises the finished event.
+    /// </summary>
+    private void worker(){
+        int attempt = 0;
+        while (!mCancel && !mSuccess && !mSkipped){
+            try{
+                download();
+            }catch(Exception e){
+                dispose();
+                bool timedOut = !mCancel && getIdleTimeSeconds() >= mTimeOutLimit;
+                if (timedOut && mTimeoutEventHandler != null){
+                    mTimeoutEventHandler(this, null);
+                }
+                if (mCancel || attempt >= ConfigurationManager.get().getDownloadRetries()){
+                    setStatus(DownloaderStatus.FAILED);
+                    if (!mCancel || timedOut){
+                        FileLogger.get().logError("Download of " + mURL + " failed: " + e.Message);
+                    }
+                    break;
+                }
+                attempt = attempt + 1;
+            }
+        }
+        dispose();
+        deleteTempFile();
+        mIsFinished = true;
+        lock (sFinishLock){
+            if (mFinishedEventHandler != null){
+                mFinishedEventHandler(this, null);
+            }
+        }
+    }
+
+    private void download(){
+        ConfigurationManager settings = ConfigurationManager.get();
+        mBytesRead = 0;
+        mLastReadTime = DateTime.UtcNow;
+        mMyRequest = (HttpWebRequest) WebRequest.Create(mURL);
+        mMyRequest.UserAgent = settings.getUserAgent();
+        mMyRequest.Timeout = mTimeOutLimit * 1000;
+        mMyRequest.ReadWriteTimeout = mTimeOutLimit * 1000;
+        if (settings.getConnectionProxyObject() != null){
+            mMyRequest.Proxy = settings.getConnectionProxyObject();
+        }
+        mMyRequest.CookieContainer = mCookies;
+        mMyRequest.Referer = mReferer;
+        if (mCancel){
+            return;
+        }
+        setStatus(DownloaderStatus.REQUESTING_HEADER);
+        mMyResponse = (HttpWebResponse) mMyRequest.GetResponse();
+        mMimeType = mMyResponse.ContentType.ToLower();
+        mSizeInBytes = mMyResponse.ContentLength;
+        mIsWebpage = mMimeType.StartsWith("text/html");
+        mIsImage = mMimeType.StartsWith("image/");
+        mIsHeaderRead = true;
+        setStatus(DownloaderStatus.HEADER_READ);
+        if (isUnderMinSize() || isAboveMaxSize()){
+            skip();
+            return;
+        }
+
+        mInStream = mMyResponse.GetResponseStream();
+        Stream outStream;
+        if (mWriteToFile){
+            mTempDestinationPath = mDestinationPath + ".part";
+            Directory.CreateDirectory(Path.GetDirectoryName(mDestinationPath));
+            mFileStream = new FileStream(mTempDestinationPath, FileMode.Create);
+            outStream = mFileStream;
+        }else{
+            mMemoryStream = new MemoryStream();
+            outStream = mMemoryStream;
+        }
+        setStatus(DownloaderStatus.DOWNLOADING_STREAM);
+        byte[] buffer = new byte[settings.getDownloadBufferSize()];
+        int read = mInStream.Read(buffer, 0, buffer.Length);
+        while (read > 0 && !mCancel){
+            outStream.Write(buffer, 0, read);
+            mBytesRead = mBytesRead + read;
+            mLastReadTime = DateTime.UtcNow;
+            read = mInStream.Read(buffer, 0, buffer.Length);
+        }
+        if (mCancel){
+            return;
+        }
+        if (!mWriteToFile){
+            mText = System.Text.Encoding.UTF8.GetString(mMemoryStream.ToArray());
+            mSuccess = true;
+            return;
+        }
+        mFileStream.Close();
+        if (mIsImage && isImageDimensionsSet()){
+            setStatus(DownloaderStatus.SNIFFING_DIMENSIONS);
+            Size size;
+            using (Image image = Image.FromFile(mTempDestinationPath)){
+                size = image.Size;
+            }
+            if (!isOverMinImageDimensions(size) || !isUnderMaxImageDimensions(size)){
+                skip();
+                return;
+            }
+        }
+        if (File.Exists(mDestinationPath)){
+            File.Delete(mDestinationPath);
+        }
+        File.Move(mTempDestinationPath, mDestinationPath);
+        mSuccess = true;
+    }
+
+    private void skip(){
+        dispose();
+        deleteTempFile();
+        mSkipped = true;
+        setStatus(DownloaderStatus.SKIPPED);
+    }
+
+    private void deleteTempFile(){
+        if (mTempDestinationPath != null && File.Exists(mTempDestinationPath)){
+            File.Delete(mTempDestinationPath);
+        }
+    }
 
     //set the public status text and color
     private void setStatus(int aStatus)    {

@@ -1,7 +1,9 @@
 using System;
 using WebRipper;
 using System.Collections;
+using System.IO;
 using System.Windows.Forms ;
+using System.Xml;
 
 partial class JobControl
 {
@@ -21,6 +23,76 @@ partial class JobControl
         }
     }
     
+    /// <summary>
+    /// The queue: while the current job runs the others wait; once it has finished, or when none
+    /// is current, the next waiting job is started.
+    /// </summary>
+    public void startNextJob()
+    {
+        if(mJobList == null)
+        {
+            return;
+        }
+
+        if(mCurrentJob != -1 && mCurrentJob < mJobList.Count)
+        {
+            WebRipperJob current = getJob(mCurrentJob);
+            if(current.getCurrentJobState() != WebRipperJob.CWebRipperJobState_Waiting && !current.isJobFinished())
+            {
+                return;
+            }
+        }
+
+        mCurrentJob = -1;
+        for(int i=0; i < mJobList.Count; i++)
+        {
+            if(getJob(i).getCurrentJobState() == WebRipperJob.CWebRipperJobState_Waiting)
+            {
+                mCurrentJob = i;
+                getJob(i).start();
+                return;
+            }
+        }
+    }
+
+    private static string getJobsFile()
+    {
+        return Path.Combine(ConfigurationManager.get().getSettingsFolder(), "jobs.xml");
+    }
+
+    /// <summary>
+    /// Writes the definitions of all jobs into the jobs file.
+    /// </summary>
+    public void saveJobs()
+    {
+        XmlDocument document = new XmlDocument();
+        document.AppendChild(document.CreateElement("jobs"));
+        for(int i=0; i < getJobCount(); i++)
+        {
+            getJob(i).save((XmlElement)document.DocumentElement.AppendChild(document.CreateElement("job")));
+        }
+        document.Save(getJobsFile());
+    }
+
+    /// <summary>
+    /// Adds the jobs of the jobs file, if there is one, to the list and to the job list view.
+    /// </summary>
+    public void loadJobs()
+    {
+        if(!File.Exists(getJobsFile()))
+        {
+            return;
+        }
+        XmlDocument document = new XmlDocument();
+        document.Load(getJobsFile());
+        foreach(XmlElement element in document.DocumentElement.GetElementsByTagName("job"))
+        {
+            WebRipperJob job = WebRipperJob.load(element);
+            addJob(job);
+            mLstJobListView.Items.Add(job);
+        }
+    }
+
     public int addJob(WebRipperJob aJob)
     {
         // The list is created lazily on the first add, so every reader must treat a null list as

@@ -6,6 +6,50 @@ using System;
 partial class LinkFactory
 {		
 	/// <summary>
+	/// The restrictions for pages and files; the numbers are those HtmlParser's restriction switch uses.
+	/// </summary>
+	public enum LinkRequirements
+	{
+		boundToHost = 0,
+		boundToPath = 1,
+		none = 2
+	}
+
+	/// <summary>
+	/// The folder of a link: its authority and every path segment but a last one that names a file.
+	/// </summary>
+	public static string sStripFileNameFromLink( string aLink )
+	{
+		Uri lPageUri = new Uri( aLink ) ;
+		string lDomain = lPageUri.GetLeftPart( UriPartial.Authority ) ;
+
+		
+		string[] lSegments = lPageUri.Segments ;
+		int lNumSegments = lSegments.Length ;
+		string lPath = lDomain;
+
+		if ( ! lSegments[ lSegments.Length - 1 ].EndsWith( "/" ) )
+		{
+			--lNumSegments ;
+		}
+
+		for ( int i = 0 ; i < lNumSegments ; ++i )
+		{
+			lPath = lPath + lSegments[i] ;
+		}
+		return lPath ;
+	}
+
+	/// <summary>
+	/// The absolute address of a link found on the page aSourceUrl, made as HtmlParser makes it;
+	/// null for a link that gives no address.
+	/// </summary>
+	public static string sCreateValidLink( string aSourceUrl, string aLink )
+	{
+		return new HtmlParser( aSourceUrl ).makeValidLink( aLink );
+	}
+
+	/// <summary>
 	/// Tests whether the link complies with the scan restriction.
 	/// </summary>
 	/// <param name="aRestriction"></param>

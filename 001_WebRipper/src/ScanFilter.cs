@@ -11,6 +11,15 @@ public class ScanFilter{
     private bool mIsSelected;
     private string mMIMEType;
     private string mCategory;
+
+    public ScanFilter(string aFilterName, string[] aExtensions, int aFilterType, [MarshalAs(UnmanagedType.U1)] bool aIsSelected, string aMIMEType, string aCategory){
+        mFilterName = aFilterName;
+        mExtensions = aExtensions;
+        mFilterType = aFilterType;
+        mIsSelected = aIsSelected;
+        mMIMEType = aMIMEType;
+        mCategory = aCategory;
+    }
     
     /// <summary>
     /// Returns the stored array itself, so changes made by the caller change the filter.

@@ -7,6 +7,13 @@ using System.IO;
 
 internal partial class SiteScanner
 {
+	static SiteScanner ()
+	{
+		sSTATUS_PARSING = "Parsing";
+		sSTATUS_DOWNLOADING = "Downloading";
+		sSTATUS_TIMEOUT = "Timed out";
+	}
+
 	/// <summary>
 	/// Takes the first start address as the reference site for restriction checks and uses the
 	/// given list itself as the page queue, so pages found later are appended to the caller's list.
@@ -31,7 +38,151 @@ internal partial class SiteScanner
 
 		mSubPagesHash = new Hashtable ();
 		mFileLinksHash = new Hashtable ();
+		// The start pages are queued already, so a link back to one does not queue it again.
+		for (int index = 0; index < aStartAddresses.Count; index++)
+		{
+			mSubPagesHash[aStartAddresses[index]] = new DownloadedFile ((String) aStartAddresses[index], null);
+		}
 		mTimeOutSecs = ConfigurationManager.get ().getSecondsBeforeDownloadTimeout ();
+		mDownloadStatusHash = Hashtable.Synchronized (new Hashtable ());
+		onPageDownloadedEventHandler = new EventHandler (onPageDownloaded);
+		onPageDownloadTimeOutEventHandler = new EventHandler (onPageDownloadTimeOut);
+	}
+
+	/// <summary>
+	/// Runs the scan on the scanner's own thread.
+	/// </summary>
+	public void  start ()
+	{
+		mMyThread = new Thread (new ThreadStart (scan));
+		mMyThread.IsBackground = true;
+		mMyThread.Start ();
+	}
+
+	public void  pause ()
+	{
+		if (mMyThread != null && mMyThread.IsAlive)
+		{
+			mMyThread.Suspend ();
+		}
+	}
+
+	/// <summary>
+	/// Stops queuing pages and cancels the pages being read; the scan thread then ends and raises
+	/// the finished event.
+	/// </summary>
+	public void  cancel ()
+	{
+		mCancelling = true;
+		if (mDownloadList != null)
+		{
+			lock (mDownloadList)
+			{
+				for (int index = 0; index < mDownloadList.Count; index++)
+				{
+					((HttpDownloader) mDownloadList[index]).cancel ();
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// Reads the page as text; the Spider tab learns of it through the new-page-scanner event.
+	/// </summary>
+	private void  startNewPageDownloader (String aAddress)
+	{
+		HttpDownloader downloader = new HttpDownloader (aAddress, null, - 1, - 1, mTimeOutSecs);
+		downloader.setCookieContainer (mCookies);
+		DownloadedFile page = (DownloadedFile) mSubPagesHash[aAddress];
+		if (page != null)
+		{
+			downloader.setReferer (page.getOriginatingWebPage ());
+		}
+		downloader.addOnDownloadFinished (onPageDownloadedEventHandler);
+		downloader.addOnDownloadTimeout (onPageDownloadTimeOutEventHandler);
+		mDownloadStatusHash[downloader] = sSTATUS_DOWNLOADING;
+		lock (mDownloadList)
+		{
+			mDownloadList.Add (downloader);
+		}
+		setCurrentStatus (sSTATUS_DOWNLOADING + " " + aAddress);
+		if (mNewPageScannerEventHandler != null)
+		{
+			mNewPageScannerEventHandler.Invoke (downloader, null);
+		}
+		downloader.downloadAsText ();
+	}
+
+	/// <summary>
+	/// Takes the links of a page that was read, then counts the page, whether it was read or not.
+	/// </summary>
+	private void  onPageDownloaded (Object sender, EventArgs e)
+	{
+		HttpDownloader downloader = (HttpDownloader) sender;
+		String address = downloader.getURL ();
+		if (downloader.isSuccessfull () && downloader.isWebPage ())
+		{
+			mDownloadStatusHash[downloader] = sSTATUS_PARSING;
+			setCurrentStatus (sSTATUS_PARSING + " " + address);
+			try
+			{
+				if (ConfigurationManager.get ().getUseNewScanner ())
+				{
+					extractLinks (new HtmlParser2 (downloader.getText (), mStartAddress, address), address);
+				}
+				else
+				{
+					HtmlParser parser = new HtmlParser (mStartAddress, downloader.getText (), address, mFilterManager);
+					extractFileLinks (parser);
+					extractPageLinks (parser);
+				}
+			}
+			catch (Exception exception)
+			{
+				FileLogger.get ().logError ("Parsing of " + address + " failed: " + exception.Message);
+			}
+		}
+		else if (!downloader.isSuccessfull ())
+		{
+			FileLogger.get ().logError ("Page " + address + " could not be read");
+		}
+		mTotalDownloadedKb += downloader.getDownloadedKBytes ();
+		mDownloadStatusHash.Remove (downloader);
+		lock (mDownloadList)
+		{
+			mDownloadList.Remove (downloader);
+		}
+		downloader.dispose ();
+		mPagesScanned++;
+		if (mPageScannedEventHandler != null)
+		{
+			mPageScannedEventHandler.Invoke (downloader, null);
+		}
+	}
+
+	private void  onPageDownloadTimeOut (Object sender, EventArgs e)
+	{
+		mDownloadStatusHash[sender] = sSTATUS_TIMEOUT;
+		setCurrentStatus (sSTATUS_TIMEOUT + " " + ((HttpDownloader) sender).getURL ());
+		((HttpDownloader) sender).cancel ();
+	}
+
+	/// <summary>
+	/// The new scanner: every href is a page link and every src a file link, made valid, sorted by
+	/// extension and restricted, into the same lists as HtmlParser's links.
+	/// </summary>
+	private void  extractLinks (HtmlParser2 aParser, String aPageUrl)
+	{
+		ArrayList pages = aParser.getAllAttributesOfType ("href");
+		ArrayList files = aParser.getAllAttributesOfType ("src");
+		pages = createValidLinks (aPageUrl, pages == null ? new ArrayList () : pages);
+		files = createValidLinks (aPageUrl, files == null ? new ArrayList () : files);
+		moveNonWebPageLinks (ref pages, ref files);
+		addFileLinks (removeFilesNotSelected (removeNonCompliantLinks (files, mDownloadRestriction)), aPageUrl);
+		if ((mSubLevelsMax == (-1)) || (mCurrentLevel < mSubLevelsMax))
+		{
+			addPageLinks (removeNonCompliantLinks (pages, mScanRestriction), aPageUrl);
+		}
 	}
 
 	/// <summary>
@@ -137,7 +288,7 @@ internal partial class SiteScanner
 				}
 			}
 			// wait for all troughput before moving to the deepest level.
-			while (mPagesScanned < mSubPageCountOnEntry)
+			while (mPagesScanned < mSubPageCountOnEntry && !mCancelling)
 			{
 				Thread.Sleep (50);
 			}
@@ -401,7 +552,7 @@ internal partial class SiteScanner
 		// Walks backwards so RemoveAt does not shift the entries still to be checked.
 		for (int index = aLinkList.Count - 1; index >= 0; index--)
 		{
-			if (!LinkFactory.sIsLinkComplyingWithScanRestriction ((LinkFactory.LinkDownloadRestrictions) aRestriction, (String) aLinkList[index], mStartAddress))
+			if (!LinkFactory.sIsLinkComplyingWithScanRestriction (aRestriction, (String) aLinkList[index], mStartAddress))
 			{
 				aLinkList.RemoveAt (index);
 			}
@@ -501,7 +652,15 @@ internal partial class SiteScanner
 	{
 		if ((mSubLevelsMax == (-1)) || (mCurrentLevel < mSubLevelsMax))
 		{
-			ArrayList links = aParser.getAllPageLinks (mScanRestriction);
+			addPageLinks (aParser.getAllPageLinks (mScanRestriction), aParser.getPageUrl ());
+		}
+	}
+
+	/// <summary>
+	/// Queues the pages not queued yet, while the page limit (-1 for none) allows.
+	/// </summary>
+	private void addPageLinks(ArrayList links, String aPageUrl)
+	{
 			if (links != null)
 			{
 				for (int index = 0; index < links.Count; index++)
@@ -509,21 +668,25 @@ internal partial class SiteScanner
 					String link = (String) links[index];
 					// The hash keeps each page in the queue only once, and it records the page
 					// where the link was first seen.
-					if (!mSubPagesHash.ContainsKey (link) && !performKeywordFilteringOnLink (link, mSpiderKeywordFilters))
+					if (!mSubPagesHash.ContainsKey (link) && !performKeywordFilteringOnLink (link, mSpiderKeywordFilters)
+						&& (mMaxPagesToScan == -1 || mSubPages.Count < mMaxPagesToScan))
 					{
-						DownloadedFile file = new DownloadedFile (link, aParser.getPageUrl ());
+						DownloadedFile file = new DownloadedFile (link, aPageUrl);
 						mSubPagesHash.Add (link, file);
 						mSubPages.Add (link);
 					}
 				}
 			}
-		}
 	}
 	
 	private void  extractFileLinks (HtmlParser aParser)
 	{
 		// Each file URL is recorded once, along with the first page that linked to it.
-		ArrayList links = aParser.getAllImageLinks (mDownloadRestriction);
+		addFileLinks (aParser.getAllImageLinks (mDownloadRestriction), aParser.getPageUrl ());
+	}
+
+	private void  addFileLinks (ArrayList links, String aPageUrl)
+	{
 		if (links != null)
 		{
 			for (int index = 0; index < links.Count; index++)
@@ -531,7 +694,7 @@ internal partial class SiteScanner
 				String link = (String) links[index];
 				if (!mFileLinksHash.ContainsKey (link) && !performKeywordFilteringOnLink (link, mDownloadKeywordFilters))
 				{
-					DownloadedFile file = new DownloadedFile (link, aParser.getPageUrl ());
+					DownloadedFile file = new DownloadedFile (link, aPageUrl);
 					mFileLinksHash.Add (link, file);
 					mFileLinks.Add (link);
 				}

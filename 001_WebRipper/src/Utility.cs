@@ -28,6 +28,29 @@ internal class Utility{
     }
     
     /// <summary>
+    /// The extension in the form the filter file uses, such as ".jpg"; null when there is none.
+    /// </summary>
+    public static string getFileExtension(string aPath){
+        string extension = Path.GetExtension(aPath);
+        if (extension == null || extension.Length == 0){
+            return null;
+        }
+        return extension.ToLower();
+    }
+
+    /// <summary>
+    /// Shows the program's browser window on the address; with no address it does nothing.
+    /// </summary>
+    public static void openWebPage(string aAddress){
+        if (aAddress == null){
+            return;
+        }
+        WebRipper.webbrowserwindow browser = new WebRipper.webbrowserwindow();
+        browser.Show();
+        browser.navigateTo(aAddress);
+    }
+
+    /// <summary>
     /// Children are handled first so that a parent left empty by their removal is deleted in the
     /// same pass. The root folder is deleted too if it ends up empty.
     /// </summary>

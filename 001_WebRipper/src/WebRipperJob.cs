@@ -1,5 +1,8 @@
 using System;
 using System.Collections;
+using System.IO;
+using System.Threading;
+using System.Xml;
 using System.Drawing.Imaging;
 using System.Drawing;
 using System.Net;
@@ -57,6 +60,11 @@ internal partial class WebRipperJob : System.Windows.Forms.ListViewItem
 		mMinItemSize = aMinItemSize;
 		mMaxItemSize = aMaxItemSize;
 		mFilterManager = aFilterManager;
+		mStartAddresses = new ArrayList (aStartAddresses);
+		mScanRestriction = aRestriction;
+		mDownloadRestriction = aDownloadRestriction;
+		mMinimumImageSizeRestriction = new System.Drawing.Size (1, 1);
+		mMaximumImageSizeRestriction = new System.Drawing.Size (1, 1);
 	
 		mDestinationFolder = ConfigurationManager.get ().getDownloadFolder();
 		mSiteScanner = new SiteScanner (aStartAddresses, mDestinationFolder, aMaxPagesToScan, aSubLevels, aRestriction, aDownloadRestriction, mFilterManager);
@@ -275,10 +283,10 @@ internal partial class WebRipperJob : System.Windows.Forms.ListViewItem
 					for (int i = 0; i < filterList.Count; i++)
 					{
 						ScanFilter filter = (ScanFilter) filterList[i];
-						// Only successful files ending with an extension of a selected text-write
+						// Only successful files ending with an extension of a selected picture
 						// filter are recorded as downloaded pictures and raise the picture event,
 						// once per matching extension.
-						if (filter.isSelected () && (filter.getFilterType () == ScanFilter.ScanFilterType.Txt_Write_String_to_File))
+						if (filter.isSelected () && (filter.getFilterType () == EnumFilterType.IMAGE))
 						{
 							String[] extensions = filter.getValidExtensions ();
 							for (int extCount = 0; extCount < extensions.Length; extCount++)
@@ -452,13 +460,339 @@ internal partial class WebRipperJob : System.Windows.Forms.ListViewItem
    
    private void  addDownloadThread (HttpDownloader downloader)
    {
-	   mDownloadThreads.Add (downloader);
+	   lock (mDownloadThreads)
+		   mDownloadThreads.Add (downloader);
    }
    
    private void  removeDownloadThread (HttpDownloader downloader)
    {
-	   mDownloadThreads.Remove (downloader);
+	   lock (mDownloadThreads)
+		   mDownloadThreads.Remove (downloader);
    }
+
+	/// <summary>
+	/// Starts the job on its own thread; the job control's queue calls it when the job's turn comes.
+	/// </summary>
+	public void  start ()
+	{
+		mJobState = CWebRipperJobState_Scanning;
+		mMyThread = new Thread (new ThreadStart (run));
+		mMyThread.IsBackground = true;
+		mMyThread.Start ();
+	}
+
+	/// <summary>
+	/// Starts the scanner, then hands out the file links it finds to downloaders until the job is
+	/// finished; with scan first then download, only once the scanner has finished.
+	/// </summary>
+	private void  run ()
+	{
+		mSiteScanner.setDownloadKeywordFilters (mDownloadKeywordFilters);
+		mSiteScanner.setSpiderKeywordFilters (mSpiderKeywordFilters);
+		setCurrentStatus ("Scanning");
+		mSiteScanner.start ();
+		downloadFavoriteIcon ();
+		while (!isJobFinished ())
+		{
+			if (mJobState != CWebRipperJobState_Paused)
+			{
+				if (mScannerFinished || !ConfigurationManager.get ().getScanFirstThenDownload ())
+				{
+					startDownloads ();
+				}
+				if (mScannerFinished)
+				{
+					mJobState = CWebRipperJobState_Finishing;
+				}
+				else if (mDownloadThreads.Count > 0)
+				{
+					mJobState = CWebRipperJobState_Running;
+				}
+			}
+			Thread.Sleep (100);
+		}
+		setCurrentStatus (mCancelCalled ? "Cancelled" : "Finished");
+	}
+
+	private void  startDownloads ()
+	{
+		while (!isDownloadThreadPoolFull () && mDownloadListPointer < mDownloadList.Count && !mCancelCalled)
+		{
+			String url = (String) mDownloadList[mDownloadListPointer];
+			String destination = getDestination (url);
+			HttpDownloader downloader = new HttpDownloader (url, destination, mMinItemSize, mMaxItemSize, mTimeoutSecs);
+			downloader.setMinimumImageRestrictions (mMinimumImageSizeRestriction);
+			downloader.setMaximumImageRestrictions (mMaximumImageSizeRestriction);
+			downloader.setCookieContainer (mCookies);
+			downloader.setReferer (mSiteScanner.getReferrer (url));
+			mSiteScanner.setLocalPathForFile (url, destination);
+			downloader.addOnDownloadFinished (new EventHandler (onDownloadThreadFinished));
+			downloader.addOnDownloadTimeout (new EventHandler (onDownloadTimeout));
+			addDownloadThread (downloader);
+			mDownloadListPointer++;
+			setCurrentStatus ("Downloading " + url);
+			downloader.downloadToFile ();
+		}
+	}
+
+	/// <summary>
+	/// With the server folder structure, the host and path folders of the address under the job's
+	/// folder; without it, the job's folder itself.
+	/// </summary>
+	private String getDestination (String aUrl)
+	{
+		Uri uri = new Uri (aUrl);
+		if (ConfigurationManager.get ().getUseServerFolderStructure ())
+		{
+			return Path.Combine (Path.Combine (getJobDirectory (), uri.Host), uri.LocalPath.TrimStart ('/').Replace ('/', Path.DirectorySeparatorChar));
+		}
+		return Path.Combine (getJobDirectory (), Path.GetFileName (uri.LocalPath));
+	}
+
+	/// <summary>
+	/// A downloader that timed out is cancelled; it then finishes as failed.
+	/// </summary>
+	private void  onDownloadTimeout (System.Object sender, System.EventArgs e)
+	{
+		((HttpDownloader) sender).cancel ();
+	}
+
+	/// <summary>
+	/// Reads /favicon.ico of the start address into mFavoriteIcon and raises the icon event; a
+	/// site with no icon leaves it null.
+	/// </summary>
+	private void  downloadFavoriteIcon ()
+	{
+		mFavIconDownloadInProgress = true;
+		try
+		{
+			Uri start = new Uri ((String) mStartAddresses[0]);
+			HttpWebRequest request = (HttpWebRequest) WebRequest.Create (start.GetLeftPart (UriPartial.Authority) + "/favicon.ico");
+			request.Timeout = mTimeoutSecs * 1000;
+			request.CookieContainer = mCookies;
+			if (ConfigurationManager.get ().getConnectionProxyObject () != null)
+				request.Proxy = ConfigurationManager.get ().getConnectionProxyObject ();
+			using (WebResponse response = request.GetResponse ())
+			{
+				MemoryStream data = new MemoryStream ();
+				response.GetResponseStream ().CopyTo (data);
+				data.Position = 0;
+				mFavoriteIcon = new Icon (data);
+			}
+			if (mJobIconDownloaded != null)
+				mJobIconDownloaded (this, null);
+		}
+		catch (Exception)
+		{
+			mFavoriteIcon = null;
+		}
+		mFavIconDownloadInProgress = false;
+	}
+
+	/// <summary>
+	/// Suspends the scanner and the downloaders; a job that has not started stays in the queue.
+	/// </summary>
+	public void  pause ()
+	{
+		if (isPaused () || isJobFinished ())
+			return;
+		mJobState = CWebRipperJobState_Paused;
+		mScannerPaused = (mMyThread != null && !mScannerFinished);
+		if (mScannerPaused)
+			mSiteScanner.pause ();
+		lock (mDownloadThreads)
+		{
+			for (int i = 0; i < mDownloadThreads.Count; i++)
+				((HttpDownloader) mDownloadThreads[i]).pause ();
+		}
+		setCurrentStatus ("Paused");
+	}
+
+	public void  resume ()
+	{
+		if (!isPaused ())
+			return;
+		if (mScannerPaused)
+			mSiteScanner.resume ();
+		mScannerPaused = false;
+		lock (mDownloadThreads)
+		{
+			for (int i = 0; i < mDownloadThreads.Count; i++)
+			{
+				try
+				{
+					((HttpDownloader) mDownloadThreads[i]).resume ();
+				}
+				catch (ThreadStateException)
+				{
+					// it had finished before the pause.
+				}
+			}
+		}
+		mJobState = (mMyThread == null) ? CWebRipperJobState_Waiting : CWebRipperJobState_Running;
+		setCurrentStatus ("Resumed");
+	}
+
+	/// <summary>
+	/// Stops the scanner and every download; the job counts as finished at once.
+	/// </summary>
+	public void  cancelJob ()
+	{
+		resume ();
+		mCancelCalled = true;
+		mSiteScanner.cancel ();
+		lock (mDownloadThreads)
+		{
+			for (int i = 0; i < mDownloadThreads.Count; i++)
+				((HttpDownloader) mDownloadThreads[i]).cancel ();
+		}
+		isJobFinished ();
+	}
+
+	/// <summary>
+	/// Stops the scanner; the files it found are still downloaded.
+	/// </summary>
+	public void  abortScanning ()
+	{
+		mSiteScanner.cancel ();
+	}
+
+	public String getJobDirectory ()
+	{
+		return Path.Combine (mDestinationFolder, mJobName);
+	}
+
+	/// <summary>
+	/// Deletes the files this job wrote, then its empty folders.
+	/// </summary>
+	public void  deleteDownloadedFiles ()
+	{
+		for (int i = 0; i < mDownloadListPointer; i++)
+		{
+			String destination = getDestination ((String) mDownloadList[i]);
+			if (File.Exists (destination))
+				File.Delete (destination);
+		}
+		cleanEmptyFolders ();
+	}
+
+	public HttpDownloader getDownloader (int i)
+	{
+		lock (mDownloadThreads)
+		{
+			if (i < mDownloadThreads.Count)
+				return (HttpDownloader) mDownloadThreads[i];
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// The job's row in the job list, in the order of its columns.
+	/// </summary>
+	public void  updateListViewItem ()
+	{
+		String[] values = { mJobName, getTotalItemCount ().ToString (), getRemainingItemCount ().ToString (),
+			mFailedItemCount.ToString (), getStatus (), getPagesScanned ().ToString (), getPagesFound ().ToString (),
+			mSkippedItemCount.ToString (), mSucessfullItemCount.ToString (), getCurrentLevel () + "/" + getMaxLevels () };
+		Text = values[0];
+		for (int i = 1; i < values.Length; i++)
+		{
+			if (SubItems.Count <= i)
+				SubItems.Add (values[i]);
+			else if (SubItems[i].Text != values[i])
+				SubItems[i].Text = values[i];
+		}
+	}
+
+	/// <summary>
+	/// Writes the job's definition into aElement.
+	/// </summary>
+	public void  save (XmlElement aElement)
+	{
+		aElement.SetAttribute ("name", mJobName);
+		aElement.SetAttribute ("maxPages", getMaxPages ().ToString ());
+		aElement.SetAttribute ("levels", getMaxLevels ().ToString ());
+		aElement.SetAttribute ("restriction", mScanRestriction.ToString ());
+		aElement.SetAttribute ("downloadRestriction", mDownloadRestriction.ToString ());
+		aElement.SetAttribute ("minSize", mMinItemSize.ToString ());
+		aElement.SetAttribute ("maxSize", mMaxItemSize.ToString ());
+		aElement.SetAttribute ("minWidth", mMinimumImageSizeRestriction.Width.ToString ());
+		aElement.SetAttribute ("minHeight", mMinimumImageSizeRestriction.Height.ToString ());
+		aElement.SetAttribute ("maxWidth", mMaximumImageSizeRestriction.Width.ToString ());
+		aElement.SetAttribute ("maxHeight", mMaximumImageSizeRestriction.Height.ToString ());
+		aElement.SetAttribute ("search", mIsSearchJob.ToString ());
+		aElement.SetAttribute ("ignore", mFilterManager.getIgnoreAddress ());
+		for (int i = 0; i < mStartAddresses.Count; i++)
+			aElement.AppendChild (aElement.OwnerDocument.CreateElement ("address")).InnerText = (String) mStartAddresses[i];
+		for (int i = 0; i < mFilterManager.getFilters ().Count; i++)
+		{
+			ScanFilter filter = (ScanFilter) mFilterManager.getFilters ()[i];
+			if (filter.isSelected ())
+				aElement.AppendChild (aElement.OwnerDocument.CreateElement ("filter")).InnerText = filter.getFilterName ();
+		}
+		saveKeywordFilters (aElement, mDownloadKeywordFilters, "downloadKeyword");
+		saveKeywordFilters (aElement, mSpiderKeywordFilters, "spiderKeyword");
+	}
+
+	private static void  saveKeywordFilters (XmlElement aElement, ArrayList aFilters, String aName)
+	{
+		for (int i = 0; aFilters != null && i < aFilters.Count; i++)
+		{
+			KeywordFilter filter = (KeywordFilter) aFilters[i];
+			XmlElement element = (XmlElement) aElement.AppendChild (aElement.OwnerDocument.CreateElement (aName));
+			element.SetAttribute ("inclusive", filter.isInclusive ().ToString ());
+			element.SetAttribute ("fragment", filter.getFragment ().ToString ());
+			element.InnerText = filter.getKeyword ();
+		}
+	}
+
+	/// <summary>
+	/// A job built from a definition that save wrote, with its own filter manager.
+	/// </summary>
+	public static WebRipperJob load (XmlElement aElement)
+	{
+		ArrayList addresses = new ArrayList ();
+		foreach (XmlElement address in aElement.GetElementsByTagName ("address"))
+			addresses.Add (address.InnerText);
+		FilterManager filterManager = new FilterManager ();
+		filterManager.unselectAllFilters ();
+		filterManager.setIgnoreAddress (aElement.GetAttribute ("ignore"));
+		foreach (XmlElement name in aElement.GetElementsByTagName ("filter"))
+		{
+			for (int i = 0; i < filterManager.getFilters ().Count; i++)
+			{
+				ScanFilter filter = (ScanFilter) filterManager.getFilters ()[i];
+				if (filter.getFilterName () == name.InnerText)
+					filter.setSelected (true);
+			}
+		}
+		WebRipperJob job = new WebRipperJob (aElement.GetAttribute ("name"), addresses, getInt (aElement, "maxPages"), getInt (aElement, "levels"),
+			getInt (aElement, "restriction"), getInt (aElement, "downloadRestriction"), filterManager, getInt (aElement, "minSize"), getInt (aElement, "maxSize"));
+		job.setMinimumImageRestrictions (new System.Drawing.Size (getInt (aElement, "minWidth"), getInt (aElement, "minHeight")));
+		job.setMaximumImageRestrictions (new System.Drawing.Size (getInt (aElement, "maxWidth"), getInt (aElement, "maxHeight")));
+		job.setIsSearchJob (aElement.GetAttribute ("search") == true.ToString ());
+		job.setDownloadKeywordFilters (loadKeywordFilters (aElement, "downloadKeyword"));
+		job.setSpiderKeywordFilters (loadKeywordFilters (aElement, "spiderKeyword"));
+		return job;
+	}
+
+	private static int getInt (XmlElement aElement, String aName)
+	{
+		return int.Parse (aElement.GetAttribute (aName));
+	}
+
+	private static ArrayList loadKeywordFilters (XmlElement aElement, String aName)
+	{
+		ArrayList filters = null;
+		foreach (XmlElement element in aElement.GetElementsByTagName (aName))
+		{
+			if (filters == null)
+				filters = new ArrayList ();
+			filters.Add (new KeywordFilter (element.InnerText, element.GetAttribute ("inclusive") == true.ToString (),
+				(KeywordFilter.Fragment) Enum.Parse (typeof (KeywordFilter.Fragment), element.GetAttribute ("fragment"))));
+		}
+		return filters;
+	}
 
 	private String mJobName;
 	
@@ -508,4 +842,9 @@ internal partial class WebRipperJob : System.Windows.Forms.ListViewItem
 	
 	private ArrayList mDownloadKeywordFilters;
 	private ArrayList mSpiderKeywordFilters;
+
+	private ArrayList mStartAddresses;
+	private int mScanRestriction;
+	private int mDownloadRestriction;
+	private bool mScannerPaused;
 }

@@ -97,6 +97,81 @@ namespace WebRipper
 			base.Dispose( disposing );
 		}
 
+		/// <summary>
+		/// Each control shows its value from the settings.
+		/// </summary>
+		public void readSettings()
+		{
+			ConfigurationManager settings = ConfigurationManager.get();
+			mTxtDownloadDirectory.Text = settings.getDownloadFolder();
+			mChkScanFirst.Checked = settings.getScanFirstThenDownload();
+			mCboProcessPriority.SelectedIndex = settings.getProcessPriority();
+			mChkPreview.Checked = settings.getPreviewLastPicture();
+			mChkUnsafeHeaderParsingAllowed.Checked = settings.getUseUnsafeHeaderParsing();
+			mCboUserAgent.Text = settings.getUserAgent();
+			mSldBufferSize.Value = settings.getDownloadBufferSize();
+			mChkScanGeneratedFolders.Checked = settings.getScanGeneratedFolders();
+			mTrkMaxScannerThreads.Value = settings.getMaximumScannerThreads();
+			mTrkDownloadThreads.Value = settings.getMaximumThreadsPerJob();
+			mChkSaveOnExit.Checked = settings.getSaveOnExitEnabled();
+			mChkAutosaveJobs.Checked = settings.getAutoSaveEnabled();
+			mNumAutosaveInterval.Value = settings.getAutoSaveIntervalMinutes();
+			mChkUseServerFolderStructure.Checked = settings.getUseServerFolderStructure();
+			mNumRetries.Value = settings.getDownloadRetries();
+			mNumTimeout.Value = settings.getSecondsBeforeDownloadTimeout();
+			mProxyEnabled.Checked = settings.getProxyHost().Length > 0;
+			mTxtProxyHost.Text = settings.getProxyHost();
+			mTxtProxyPort.Text = Convert.ToString( settings.getProxyPort() );
+			mTxtProxyUser.Text = settings.getProxyUser();
+			mTxtProxyPassword.Text = settings.getProxyPassword();
+			mSldBufferSize_ValueChanged( this, null );
+			mTrkMaxScannerThreads_ValueChanged( this, null );
+			mTrkDownloadThreads_ValueChanged( this, null );
+			mChkSaveOnExit_CheckedChanged( this, null );
+			mChkAutosaveJobs_CheckedChanged( this, null );
+		}
+
+		/// <summary>
+		/// Each value goes back through its setter; the settings are saved and applied.
+		/// </summary>
+		private void mBtnOk_Click(object sender, System.EventArgs e)
+		{
+			ConfigurationManager settings = ConfigurationManager.get();
+			settings.setDownloadFolder( mTxtDownloadDirectory.Text );
+			settings.setScanFirstThenDownload( mChkScanFirst.Checked );
+			settings.setProcessPriority( mCboProcessPriority.SelectedIndex );
+			settings.setPreviewLastPicture( mChkPreview.Checked );
+			settings.setUseUnsafeHeaderParsing( mChkUnsafeHeaderParsingAllowed.Checked );
+			settings.setUserAgent( mCboUserAgent.Text );
+			settings.setDownloadBufferSize( mSldBufferSize.Value );
+			settings.setScanGeneratedFolders( mChkScanGeneratedFolders.Checked );
+			settings.setMaximumScannerThreads( mTrkMaxScannerThreads.Value );
+			settings.setMaximumThreadsPerJob( mTrkDownloadThreads.Value );
+			settings.setSaveOnExitEnabled( mChkSaveOnExit.Checked );
+			settings.setAutoSaveEnabled( mChkAutosaveJobs.Checked );
+			settings.setAutoSaveIntervalMinutes( (int)mNumAutosaveInterval.Value );
+			settings.setUseServerFolderStructure( mChkUseServerFolderStructure.Checked );
+			settings.setDownloadRetries( (int)mNumRetries.Value );
+			settings.setSecondsBeforeDownloadTimeout( (int)mNumTimeout.Value );
+			settings.setProxyHost( mProxyEnabled.Checked ? mTxtProxyHost.Text : "" );
+			int port;
+			if( int.TryParse( mTxtProxyPort.Text, out port ) )
+				settings.setProxyPort( port );
+			settings.setProxyUser( mTxtProxyUser.Text );
+			settings.setProxyPassword( mTxtProxyPassword.Text );
+			settings.save();
+			settings.applySettings();
+			DialogResult = DialogResult.OK;
+			Close();
+		}
+
+		private void mBtnBrowse_Click(object sender, System.EventArgs e)
+		{
+			mFolderBrowser.SelectedPath = mTxtDownloadDirectory.Text;
+			if( mFolderBrowser.ShowDialog( this ) == DialogResult.OK )
+				mTxtDownloadDirectory.Text = mFolderBrowser.SelectedPath;
+		}
+
 		private void mBtnCancel_Click(object sender, System.EventArgs e)
 		{
 			// The dialog closes without reading any control values back, so edits are dropped.

@@ -39,6 +39,11 @@ namespace WebRipper
     private System.EventHandler mPictureDownloadedEventHandler;
     private System.EventHandler mPageScannedEventHandler;
     private System.EventHandler mNewPageScannerEventHandler;
+    private System.EventHandler mJobIconDownloadedEventHandler;
+    /// <summary>
+    /// Set by the first run of the exit handler, so that it runs once.
+    /// </summary>
+    private bool mExiting=false;
 
     private JobControl mJobControl;
 
@@ -790,6 +795,301 @@ namespace WebRipper
         if(item!=null)
         {
           Process.Start((string)item.Tag);
+        }
+      }
+    }
+      /// <summary>
+    /// Saves the jobs when save-on-exit is set, saves the settings, stops the jobs and ends the
+    /// program. Closing and Dispose call it too; it runs once.
+    /// </summary>
+    private void mMnuExit_Click(object sender, System.EventArgs e)
+    {
+      if( mExiting )
+      {
+        return;
+      }
+      mExiting=true;
+      if( ConfigurationManager.get().getSaveOnExitEnabled() )
+      {
+        mJobControl.saveJobs();
+      }
+      ConfigurationManager.get().save();
+      for(int i=0; i<mJobControl.getJobCount(); i++)
+      {
+        mJobControl.getJob(i).cancelJob();
+      }
+      Application.Exit();
+    }
+
+    /// <summary>
+    /// Opens the new-job dialog for a targeted or a search rip, with a dropped address if there is
+    /// one; on OK the job joins the queue and the job list.
+    /// </summary>
+    private void mMnuNewJob_Click(object sender, System.EventArgs e)
+    {
+      NewJobDialog dialog=new NewJobDialog(mTargetedRipJob, mDragDropURL);
+      mDragDropURL=null;
+      if( dialog.ShowDialog(this)==DialogResult.OK )
+      {
+        mJobControl.addJob(dialog.getJob());
+        mLstJobList.Items.Add(dialog.getJob());
+      }
+    }
+
+    private void onURLDropped(object sender, System.EventArgs e)
+    {
+      mTargetedRipJob=true;
+      mMnuNewJob_Click(sender, e);
+    }
+
+    private void WebRipperMainWindow_DragEnter(object sender, DragEventArgs e)
+    {
+      if( e.Data.GetDataPresent(DataFormats.Text, true) )
+      {
+        e.Effect=DragDropEffects.Copy;
+      }
+    }
+
+    /// <summary>
+    /// Shows the selected job in the tabs: the job left is unhooked from the window's handlers and
+    /// the new one hooked; the tabs are emptied, and the tick refills them.
+    /// </summary>
+    private void mLstJobList_SelectedIndexChanged(object sender, System.EventArgs e)
+    {
+      WebRipperJob job=null;
+      if( mLstJobList.SelectedItems.Count>0 )
+      {
+        job=(WebRipperJob)mLstJobList.SelectedItems[0];
+      }
+      if( job==mSelectedJob )
+      {
+        return;
+      }
+      if( mSelectedJob!=null )
+      {
+        mSelectedJob.removeOnPictureDownloaded(mPictureDownloadedEventHandler);
+        mSelectedJob.getSiteScanner().removeOnPageScanned(mPageScannedEventHandler);
+        mSelectedJob.getSiteScanner().removeOnNewPageScanner(mNewPageScannerEventHandler);
+      }
+      mSelectedJob=job;
+      mDownloadsListView2.Items.Clear();
+      mPictureList.Items.Clear();
+      mSpiderList.Items.Clear();
+      mJobIconBox.Image=null;
+      mLblSelectedJobName.Text="";
+      if( job!=null )
+      {
+        job.addOnPictureDownloaded(mPictureDownloadedEventHandler);
+        job.addOnIconDownloaded(mJobIconDownloadedEventHandler);
+        job.getSiteScanner().addOnPageScanned(mPageScannedEventHandler);
+        job.getSiteScanner().addOnNewPageScanner(mNewPageScannerEventHandler);
+        mLblSelectedJobName.Text=job.getJobName();
+        onJobIconDownloaded(job, null);
+      }
+    }
+
+    /// <summary>
+    /// The status bar's totals, the toolbar buttons and the job queue.
+    /// </summary>
+    private void performGeneralUpdate()
+    {
+      mTotalMbDownloaded.Text=mJobControl.getTotalMbDownloaded(false).ToString("0.00")+" MB";
+      mKbsAllJobs.Text=mJobControl.getAllJobsKbs().ToString("0.0")+" KB/s";
+      setStatusText(mSelectedJob!=null ? mSelectedJob.getStatus() : mJobControl.getJobCount()+" jobs");
+      updateToolBarButtonStatus();
+      mJobControl.startNextJob();
+    }
+
+    /// <summary>
+    /// With autosave set, saves the jobs once each interval.
+    /// </summary>
+    private void performAutoSave()
+    {
+      ConfigurationManager settings=ConfigurationManager.get();
+      if( settings.getAutoSaveEnabled() && DateTime.Now.Subtract(lastSaveTime).TotalMinutes>=settings.getAutoSaveIntervalMinutes() )
+      {
+        lastSaveTime=DateTime.Now;
+        mJobControl.saveJobs();
+      }
+    }
+
+    /// <summary>
+    /// With the preview setting on, shows the selected job's newest picture.
+    /// </summary>
+    private void updatePreviewPicture()
+    {
+      if( ConfigurationManager.get().getPreviewLastPicture() && mSelectedJob!=null )
+      {
+        string picture=mSelectedJob.getLastDownloadedPictureFileName();
+        if( picture!=null && picture!=mLastPreviewPic && File.Exists(picture) )
+        {
+          showPicture(picture);
+        }
+      }
+    }
+
+    /// <summary>
+    /// Shows a picture in the preview from a copy, so its file is not held open.
+    /// </summary>
+    private void showPicture(string aFileName)
+    {
+      mLastPreviewPic=aFileName;
+      try
+      {
+        Image image;
+        using( FileStream stream=File.OpenRead(aFileName) )
+        {
+          using( Image original=Image.FromStream(stream) )
+          {
+            image=new Bitmap(original);
+          }
+        }
+        mPicPreview.setImage(image);
+        if( mPreviewImg!=null )
+        {
+          mPreviewImg.Dispose();
+        }
+        mPreviewImg=image;
+      }
+      catch( Exception e )
+      {
+        FileLogger.get().logError("Preview of "+aFileName+": "+e.Message);
+      }
+    }
+
+    /// <summary>
+    /// Shows the logo and lets go of the previewed picture.
+    /// </summary>
+    private void showLogoImage()
+    {
+      mPicPreview.setImage(mLogoImg);
+      if( mPreviewImg!=null )
+      {
+        mPreviewImg.Dispose();
+        mPreviewImg=null;
+      }
+      mLastPreviewPic=null;
+    }
+
+    private void mPictureList_SelectedIndexChanged(object sender, System.EventArgs e)
+    {
+      if( mPictureList.SelectedItems.Count>0 )
+      {
+        showPicture((string)mPictureList.SelectedItems[0].Tag);
+      }
+    }
+
+    private void addNewSpiderToList(HttpDownloader aDownloader)
+    {
+      ListViewItem item=new ListViewItem(aDownloader.getURL());
+      string status=mSelectedJob.getSiteScanner().getScannerStatus(aDownloader);
+      item.SubItems.Add(status!=null ? status : "");
+      item.Tag=aDownloader;
+      mSpiderList.Items.Add(item);
+    }
+
+    /// <summary>
+    /// Each button does what its menu item does.
+    /// </summary>
+    private void mToolBar_ButtonClick(object sender, ToolBarButtonClickEventArgs e)
+    {
+      if( e.Button==mBtnNewJob ) mNewTargetedRipJob_Click(sender, e);
+      else if( e.Button==mBtnPauseAll ) mnuPauseJobs_Click(sender, e);
+      else if( e.Button==mBtnResume ) mnuResumeJobs_Click(sender, e);
+      else if( e.Button==mBtnDelete ) mnuClearJobs_Click(sender, e);
+      else if( e.Button==mBtnShowDownloads ) mnuOpenDownloadFolder_Click(sender, e);
+      else if( e.Button==mBtnDeleteDownloads ) mnuEmptyDownloadFolder_Click(sender, e);
+      else if( e.Button==mSafeButton ) mnuSafeSearch_Click(sender, e);
+    }
+
+    private void openFolder(string aFolder)
+    {
+      try
+      {
+        Directory.CreateDirectory(aFolder);
+        Process.Start(aFolder);
+      }
+      catch( Exception e )
+      {
+        FileLogger.get().logError("Opening "+aFolder+": "+e.Message);
+      }
+    }
+
+    private void mnuOpenDownloadFolder_Click(object sender, System.EventArgs e)
+    {
+      openFolder(ConfigurationManager.get().getDownloadFolder());
+    }
+
+    private void mItemShowDownloaded_Click(object sender, System.EventArgs e)
+    {
+      if( mSelectedJob!=null )
+      {
+        openFolder(mSelectedJob.getJobDirectory());
+      }
+    }
+
+    /// <summary>
+    /// Deletes what is in the download folder, showing its progress.
+    /// </summary>
+    private void mnuEmptyDownloadFolder_Click(object sender, System.EventArgs e)
+    {
+      string folder=ConfigurationManager.get().getDownloadFolder();
+      if( !Directory.Exists(folder) )
+      {
+        return;
+      }
+      showLogoImage();
+      string[] entries=Directory.GetFileSystemEntries(folder);
+      ProgressDialog progress=new ProgressDialog();
+      progress.Text="Emptying the download folder";
+      progress.Show();
+      for(int i=0; i<entries.Length; i++)
+      {
+        progress.setStatus(i*100/entries.Length, entries[i]);
+        try
+        {
+          if( Directory.Exists(entries[i]) )
+          {
+            Directory.Delete(entries[i], true);
+          }
+          else
+          {
+            File.Delete(entries[i]);
+          }
+        }
+        catch( IOException exception )
+        {
+          FileLogger.get().logError("Deleting "+entries[i]+": "+exception.Message);
+        }
+      }
+      progress.Close();
+    }
+
+    private void mnuSafeSearch_Click(object sender, System.EventArgs e)
+    {
+      ConfigurationManager.get().setSafeSearchEnabled(!ConfigurationManager.get().getSafeSearchEnabled());
+      mnuSafeSearch.Checked=ConfigurationManager.get().getSafeSearchEnabled();
+      mSafeButton.Pushed=mnuSafeSearch.Checked;
+    }
+
+    /// <summary>
+    /// Deletes the selected picture's file and its row.
+    /// </summary>
+    private void mMnuDelete_Click(object sender, System.EventArgs e)
+    {
+      if( mPictureList.SelectedItems.Count>0 )
+      {
+        ListViewItem item=mPictureList.SelectedItems[0];
+        string filename=(string)item.Tag;
+        if( filename==mLastPreviewPic )
+        {
+          showLogoImage();
+        }
+        File.Delete(filename);
+        mPictureList.Items.Remove(item);
+        if( mSelectedJob!=null && mSelectedJob.getDownloadedPictures()!=null )
+        {
+          mSelectedJob.getDownloadedPictures().Remove(filename);
         }
       }
     }

@@ -25,6 +25,15 @@ namespace WebRipper
 		}
 
 		/// <summary>
+		/// Remembers the address and navigates the browser there.
+		/// </summary>
+		public void navigateTo( string aAddress )
+		{
+			mTxtLastAddress = aAddress;
+			mWebBrowser.Navigate( aAddress );
+		}
+
+		/// <summary>
 		/// Clean up any resources being used.
 		/// </summary>
 		protected override void Dispose( bool disposing )
