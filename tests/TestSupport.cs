@@ -79,6 +79,7 @@ internal class TestSite : IDisposable
 	private Hashtable mFiles = Hashtable.Synchronized(new Hashtable());
 	public ArrayList mRequests = ArrayList.Synchronized(new ArrayList());
 	public string mAddress;
+	public int mDelay;
 
 	public TestSite()
 	{
@@ -116,6 +117,7 @@ internal class TestSite : IDisposable
 			try { context = mListener.GetContext(); } catch (Exception) { return; }
 			mRequests.Add(new string[] { context.Request.Url.AbsolutePath, context.Request.Headers["Referer"], context.Request.Headers["Cookie"] });
 			object[] file = (object[])mFiles[context.Request.Url.AbsolutePath];
+			Thread.Sleep(mDelay);
 			try
 			{
 				if (file == null)

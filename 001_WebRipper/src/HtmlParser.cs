@@ -541,6 +541,10 @@ partial class HtmlParser : HtmlParser2
 		}
 		lLink = lLink.Replace( sBACKSLASHStr, sFWDSLASHStr ) ;
 
+		if ( lLink.StartsWith( sDOTSLASHStr ) )
+		{
+			lLink = lLink.Substring( sDOTSLASHStr.Length ) ;
+		}
 		if ( ! lLower.StartsWith( sHTTPFullStr ) && ! lLower.StartsWith( "https://" ) )
 		{
 			if ( this.isDomainInLink( lLink ) )
@@ -557,10 +561,6 @@ partial class HtmlParser : HtmlParser2
 			}
 			else
 			{
-				if ( lLink.StartsWith( sDOTSLASHStr ) )
-				{
-					lLink = lLink.Substring( sDOTSLASHStr.Length ) ;
-				}
 				string lBase = this.mBasePath ;
 				if ( ! lBase.ToLower( ).StartsWith( sHTTPStr ) )
 				{
