@@ -29,7 +29,7 @@ public class ParsingTests
 			"http://site.test/root.html", "http://other.test/abs.html", "http://www.other.test/dom.html",
 			"http://site.test/dir/sub/js.html", "http://site.test/dir/sub/frame.html", "http://site.test/dir/sub/area.html" })
 			Assert.Contains(link, pages);
-		Assert.DoesNotContain(pages, l => l.Contains("mailto") || l.Contains("javascript"));
+		Assert.DoesNotContain(pages, l => l.Contains("mailto") || l.Contains("javascript") || l.EndsWith(".pdf"));
 	}
 
 	[Fact]

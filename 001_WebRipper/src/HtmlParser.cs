@@ -253,6 +253,9 @@ partial class HtmlParser : HtmlParser2
 				}
 			}
 
+			// file links in the exclude list are not scanned as pages
+			this.excludePages( lAreaList ) ;
+
 			if ( lPageList == null )
 			{
 				lPageList = new ArrayList( lAreaList.Count ) ;
@@ -281,6 +284,9 @@ partial class HtmlParser : HtmlParser2
 					lAnchorList[k]= lNewLink ;
 				}
 			}
+
+			// file links in the exclude list are not scanned as pages
+			this.excludePages( lAnchorList ) ;
 
 			if ( lPageList == null )
 			{
@@ -313,6 +319,9 @@ partial class HtmlParser : HtmlParser2
 				
 			}
 			
+			// file links in the exclude list are not scanned as pages
+			this.excludePages( lScriptList ) ;
+
 			if ( lPageList == null )
 			{
 				lPageList = new ArrayList( lScriptList.Count ) ;
