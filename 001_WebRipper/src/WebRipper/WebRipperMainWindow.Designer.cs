@@ -14,11 +14,10 @@ namespace WebRipper
       mPicPreview.setImage(mLogoImg);
       mnuSafeSearch.Checked=ConfigurationManager.get().getSafeSearchEnabled();
       mSafeButton.Pushed=mnuSafeSearch.Checked;
-      // Job events arrive on the job's threads; the window's handlers run on its own thread.
-      mPictureDownloadedEventHandler=delegate(object s, EventArgs e) { BeginInvoke(new EventHandler(onPictureDownloaded), new object[] { s, e }); };
-      mPageScannedEventHandler=delegate(object s, EventArgs e) { BeginInvoke(new EventHandler(onPageScanned), new object[] { s, e }); };
-      mNewPageScannerEventHandler=delegate(object s, EventArgs e) { BeginInvoke(new EventHandler(onNewPageScanner), new object[] { s, e }); };
-      mJobIconDownloadedEventHandler=delegate(object s, EventArgs e) { BeginInvoke(new EventHandler(onJobIconDownloaded), new object[] { s, e }); };
+      mPictureDownloadedEventHandler=onWindowThread(new EventHandler(onNewPicture));
+      mPageScannedEventHandler=onWindowThread(new EventHandler(onPageScanned));
+      mNewPageScannerEventHandler=onWindowThread(new EventHandler(onNewPageScanner));
+      mJobIconDownloadedEventHandler=onWindowThread(new EventHandler(onJobIconDownloaded));
       mURLDroppedEventHandler=new EventHandler(onURLDropped);
       mJobControl=new JobControl(mLstJobList);
     }

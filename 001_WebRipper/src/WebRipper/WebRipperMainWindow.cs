@@ -851,6 +851,46 @@ namespace WebRipper
     }
 
     /// <summary>
+    /// Job events arrive on the job's threads: the handler runs on the window's thread, and not
+    /// once the window is gone.
+    /// </summary>
+    private EventHandler onWindowThread(EventHandler aHandler)
+    {
+      return delegate(object sender, EventArgs e)
+      {
+        try
+        {
+          if( IsHandleCreated && !IsDisposed )
+          {
+            Invoke(aHandler, new object[] { sender, e });
+          }
+        }
+        catch( ObjectDisposedException )
+        {
+        }
+      };
+    }
+
+    /// <summary>
+    /// Lists a new picture unless the tick has listed it while the event waited.
+    /// </summary>
+    private void onNewPicture(object sender, EventArgs e)
+    {
+      if( sender==mSelectedJob )
+      {
+        string picture=new FileInfo(mSelectedJob.getLastDownloadedPictureFileName()).FullName;
+        foreach( ListViewItem item in mPictureList.Items )
+        {
+          if( picture.Equals(item.Tag) )
+          {
+            return;
+          }
+        }
+        onPictureDownloaded(sender, e);
+      }
+    }
+
+    /// <summary>
     /// Shows the selected job in the tabs: the job left is unhooked from the window's handlers and
     /// the new one hooked; the tabs are emptied, and the tick refills them.
     /// </summary>
