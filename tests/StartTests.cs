@@ -13,6 +13,6 @@ public class StartTests
 		Assert.Equal(10, jobList.Columns.Count);
 		Assert.Equal(View.Details, jobList.View);
 		WebRipper.Splash.closeSplash();
-		window.Dispose();
+		TestSupport.close(window);
 	}
 }

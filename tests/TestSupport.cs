@@ -37,6 +37,17 @@ internal static class TestSupport
 		return folder;
 	}
 
+	/// <summary>
+	/// Disposes the main window. A window with jobs ends the program through Application.Exit, whose
+	/// quit message is taken here so that it does not end a later dialog at once.
+	/// </summary>
+	public static void close(Form aWindow)
+	{
+		aWindow.Dispose();
+		Application.DoEvents();
+		File.Delete(Path.Combine(ConfigurationManager.get().getSettingsFolder(), "jobs.xml"));
+	}
+
 	public static byte[] png(int aWidth, int aHeight)
 	{
 		using (Bitmap bitmap = new Bitmap(aWidth, aHeight))

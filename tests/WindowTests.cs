@@ -29,12 +29,6 @@ public class WindowTests
 		return window;
 	}
 
-	private static void close(WebRipper.WebRipperMainWindow aWindow)
-	{
-		aWindow.Dispose();
-		File.Delete(Path.Combine(ConfigurationManager.get().getSettingsFolder(), "jobs.xml"));
-	}
-
 	[Fact]
 	public void selectedJobFillsTheTabsStatusAndPreview()
 	{
@@ -53,7 +47,7 @@ public class WindowTests
 			job.Selected = false;
 			TestSupport.waitFor(() => TestSupport.get<WebRipperJob>(window, "mSelectedJob") == null);
 			Assert.Empty(TestSupport.get<ListView>(window, "mPictureList").Items);
-			close(window);
+			TestSupport.close(window);
 		}
 	}
 
@@ -78,7 +72,7 @@ public class WindowTests
 			TestSupport.call(window, "mMnuDelete_Click", null, null);
 			Assert.False(File.Exists(file));
 			Assert.Single(pictures.Items);
-			close(window);
+			TestSupport.close(window);
 		}
 	}
 
@@ -99,7 +93,7 @@ public class WindowTests
 		Assert.Equal(!safe, TestSupport.get<MenuItem>(window, "mnuSafeSearch").Checked);
 		TestSupport.call(window, "mnuSafeSearch_Click", null, null);
 		Assert.Equal(safe, ConfigurationManager.get().getSafeSearchEnabled());
-		close(window);
+		TestSupport.close(window);
 	}
 
 	[Fact]
@@ -132,6 +126,6 @@ public class WindowTests
 		File.Delete(jobs);
 		TestSupport.call(window, "mMnuExit_Click", null, null);
 		Assert.False(File.Exists(jobs));
-		close(window);
+		TestSupport.close(window);
 	}
 }

@@ -471,26 +471,27 @@ internal partial class WebRipperJob : System.Windows.Forms.ListViewItem
    }
 
 	/// <summary>
-	/// Starts the job on its own thread; the job control's queue calls it when the job's turn comes.
+	/// Starts the scanner, with the keyword filters, and the job's own thread; the job control's
+	/// queue calls it when the job's turn comes.
 	/// </summary>
 	public void  start ()
 	{
 		mJobState = CWebRipperJobState_Scanning;
+		mSiteScanner.setDownloadKeywordFilters (mDownloadKeywordFilters);
+		mSiteScanner.setSpiderKeywordFilters (mSpiderKeywordFilters);
+		setCurrentStatus ("Scanning");
+		mSiteScanner.start ();
 		mMyThread = new Thread (new ThreadStart (run));
 		mMyThread.IsBackground = true;
 		mMyThread.Start ();
 	}
 
 	/// <summary>
-	/// Starts the scanner, then hands out the file links it finds to downloaders until the job is
-	/// finished; with scan first then download, only once the scanner has finished.
+	/// Hands out the file links the scanner finds to downloaders until the job is finished; with
+	/// scan first then download, only once the scanner has finished.
 	/// </summary>
 	private void  run ()
 	{
-		mSiteScanner.setDownloadKeywordFilters (mDownloadKeywordFilters);
-		mSiteScanner.setSpiderKeywordFilters (mSpiderKeywordFilters);
-		setCurrentStatus ("Scanning");
-		mSiteScanner.start ();
 		downloadFavoriteIcon ();
 		while (!isJobFinished ())
 		{
