@@ -23,6 +23,11 @@ public class WindowTests
 		jobList.Items.Add(job);
 		job.Selected = true;
 		TabControl tabs = TestSupport.get<TabControl>(window, "mTabControlJob");
+		tabs.SelectedTab = TestSupport.get<TabPage>(window, "mTabSpider");
+		aSite.mDelay = 500;
+		ListView spider = TestSupport.get<ListView>(window, "mSpiderList");
+		TestSupport.waitFor(() => spider.Items.Count == 1 && spider.Items[0].Text == aSite.mAddress + "/index.html");
+		aSite.mDelay = 0;
 		tabs.SelectedTab = TestSupport.get<TabPage>(window, "mTabPictures");
 		TestSupport.waitFor(() => job.isJobFinished() && job.getDownloadThreadCount() == 0 && TestSupport.get<ListView>(window, "mPictureList").Items.Count == 2);
 		aJob = job;
