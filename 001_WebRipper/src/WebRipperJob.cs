@@ -495,19 +495,23 @@ internal partial class WebRipperJob : System.Windows.Forms.ListViewItem
 		downloadFavoriteIcon ();
 		while (!isJobFinished ())
 		{
-			if (mJobState != CWebRipperJobState_Paused)
+			// pause and resume change the state under the same lock.
+			lock (mDownloadThreads)
 			{
-				if (mScannerFinished || !ConfigurationManager.get ().getScanFirstThenDownload ())
+				if (mJobState != CWebRipperJobState_Paused)
 				{
-					startDownloads ();
-				}
-				if (mScannerFinished)
-				{
-					mJobState = CWebRipperJobState_Finishing;
-				}
-				else if (mDownloadThreads.Count > 0)
-				{
-					mJobState = CWebRipperJobState_Running;
+					if (mScannerFinished || !ConfigurationManager.get ().getScanFirstThenDownload ())
+					{
+						startDownloads ();
+					}
+					if (mScannerFinished)
+					{
+						mJobState = CWebRipperJobState_Finishing;
+					}
+					else if (mDownloadThreads.Count > 0)
+					{
+						mJobState = CWebRipperJobState_Running;
+					}
 				}
 			}
 			Thread.Sleep (100);
@@ -595,14 +599,14 @@ internal partial class WebRipperJob : System.Windows.Forms.ListViewItem
 	/// </summary>
 	public void  pause ()
 	{
-		if (isPaused () || isJobFinished ())
-			return;
-		mJobState = CWebRipperJobState_Paused;
-		mScannerPaused = (mMyThread != null && !mScannerFinished);
-		if (mScannerPaused)
-			mSiteScanner.pause ();
 		lock (mDownloadThreads)
 		{
+			if (isPaused () || isJobFinished ())
+				return;
+			mJobState = CWebRipperJobState_Paused;
+			mScannerPaused = (mMyThread != null && !mScannerFinished);
+			if (mScannerPaused)
+				mSiteScanner.pause ();
 			for (int i = 0; i < mDownloadThreads.Count; i++)
 				((HttpDownloader) mDownloadThreads[i]).pause ();
 		}
@@ -611,13 +615,13 @@ internal partial class WebRipperJob : System.Windows.Forms.ListViewItem
 
 	public void  resume ()
 	{
-		if (!isPaused ())
-			return;
-		if (mScannerPaused)
-			mSiteScanner.resume ();
-		mScannerPaused = false;
 		lock (mDownloadThreads)
 		{
+			if (!isPaused ())
+				return;
+			if (mScannerPaused)
+				mSiteScanner.resume ();
+			mScannerPaused = false;
 			for (int i = 0; i < mDownloadThreads.Count; i++)
 			{
 				try
@@ -629,8 +633,8 @@ internal partial class WebRipperJob : System.Windows.Forms.ListViewItem
 					// it had finished before the pause.
 				}
 			}
+			mJobState = (mMyThread == null) ? CWebRipperJobState_Waiting : CWebRipperJobState_Running;
 		}
-		mJobState = (mMyThread == null) ? CWebRipperJobState_Waiting : CWebRipperJobState_Running;
 		setCurrentStatus ("Resumed");
 	}
 
