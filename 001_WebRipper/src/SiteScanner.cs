@@ -93,11 +93,7 @@ internal partial class SiteScanner
 	{
 		HttpDownloader downloader = new HttpDownloader (aAddress, null, - 1, - 1, mTimeOutSecs);
 		downloader.setCookieContainer (mCookies);
-		DownloadedFile page = (DownloadedFile) mSubPagesHash[aAddress];
-		if (page != null)
-		{
-			downloader.setReferer (page.getOriginatingWebPage ());
-		}
+		downloader.setReferer (((DownloadedFile) mSubPagesHash[aAddress]).getOriginatingWebPage ());
 		downloader.addOnDownloadFinished (onPageDownloadedEventHandler);
 		downloader.addOnDownloadTimeout (onPageDownloadTimeOutEventHandler);
 		mDownloadStatusHash[downloader] = sSTATUS_DOWNLOADING;
