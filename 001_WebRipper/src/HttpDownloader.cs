@@ -474,9 +474,10 @@ internal partial class HttpDownloader : ListViewItem {
         mSuccess = true;
     }
 
+    /// <summary>
+    /// The worker then ends, closing the streams and deleting the temporary file.
+    /// </summary>
     private void skip(){
-        dispose();
-        deleteTempFile();
         mSkipped = true;
         setStatus(DownloaderStatus.SKIPPED);
     }
