@@ -146,14 +146,6 @@ public class JobTests
 		JobControl loaded = new JobControl(view);
 		Assert.Equal(1, loaded.getJobCount());
 		Assert.Same(loaded.getJob(0), view.Items[0]);
-		Assert.Equal(definition(job), definition(loaded.getJob(0)));
-	}
-
-	private static string definition(WebRipperJob aJob)
-	{
-		XmlDocument document = new XmlDocument();
-		XmlElement element = (XmlElement)document.AppendChild(document.CreateElement("job"));
-		aJob.save(element);
-		return element.OuterXml;
+		Assert.Equal(TestSupport.definition(job), TestSupport.definition(loaded.getJob(0)));
 	}
 }

@@ -33,14 +33,6 @@ public class NewJobTests
 		aSet(TestSupport.get<T>(aDialog, aName));
 	}
 
-	private static XmlElement definition(WebRipperJob aJob)
-	{
-		XmlDocument document = new XmlDocument();
-		XmlElement element = (XmlElement)document.AppendChild(document.CreateElement("job"));
-		aJob.save(element);
-		return element;
-	}
-
 	[Fact]
 	public void targetedJobCarriesEveryValueIntoTheJobList()
 	{
@@ -74,13 +66,13 @@ public class NewJobTests
 			ListView jobs = TestSupport.get<ListView>(window, "mLstJobList");
 			WebRipperJob job = (WebRipperJob)jobs.Items[0];
 			Assert.Same(job, TestSupport.get<JobControl>(window, "mJobControl").getJob(0));
-			XmlElement saved = definition(job);
+
 			Assert.Equal("<job name=\"my job\" maxPages=\"20\" levels=\"3\" restriction=\"1\" downloadRestriction=\"0\" minSize=\"5\" maxSize=\"900\""
 				+ " minWidth=\"10\" minHeight=\"0\" maxWidth=\"0\" maxHeight=\"900\" search=\"False\" ignore=\" \">"
 				+ "<address>" + site.mAddress + "/index.html</address><address>" + site.mAddress + "/other.html</address>"
 				+ "<filter>GIF pictures</filter><filter>PNG pictures</filter><filter>Music</filter>"
 				+ "<downloadKeyword inclusive=\"False\" fragment=\"File\">cat</downloadKeyword>"
-				+ "<spiderKeyword inclusive=\"True\" fragment=\"Path\">gallery</spiderKeyword></job>", saved.OuterXml);
+				+ "<spiderKeyword inclusive=\"True\" fragment=\"Path\">gallery</spiderKeyword></job>", TestSupport.definition(job));
 			TestSupport.close(window);
 		}
 	}

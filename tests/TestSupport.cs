@@ -48,6 +48,17 @@ internal static class TestSupport
 		File.Delete(Path.Combine(ConfigurationManager.get().getSettingsFolder(), "jobs.xml"));
 	}
 
+	/// <summary>
+	/// The job's definition as the jobs file holds it.
+	/// </summary>
+	public static string definition(WebRipperJob aJob)
+	{
+		System.Xml.XmlDocument document = new System.Xml.XmlDocument();
+		System.Xml.XmlElement element = (System.Xml.XmlElement)document.AppendChild(document.CreateElement("job"));
+		aJob.save(element);
+		return element.OuterXml;
+	}
+
 	public static byte[] png(int aWidth, int aHeight)
 	{
 		using (Bitmap bitmap = new Bitmap(aWidth, aHeight))
