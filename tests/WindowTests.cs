@@ -82,6 +82,24 @@ public class WindowTests
 	}
 
 	[Fact]
+	public void previewDisposesEachScaledCopyItReplaces()
+	{
+		using (WebRipperControls.SSImageBox box = new WebRipperControls.SSImageBox())
+		using (System.Drawing.Bitmap original = new System.Drawing.Bitmap(400, 300))
+		{
+			box.Size = new System.Drawing.Size(100, 100);
+			box.setImage(original);
+			System.Drawing.Image scaled = box.Image;
+			box.Size = new System.Drawing.Size(80, 80);
+			Assert.Throws<ArgumentException>(() => scaled.Width);
+			scaled = box.Image;
+			box.setImage(original);
+			Assert.Throws<ArgumentException>(() => scaled.Width);
+			Assert.Equal(80, box.Image.Width);
+		}
+	}
+
+	[Fact]
 	public void emptyDownloadFolderAndSafeSearch()
 	{
 		string folder = TestSupport.freshSettings();

@@ -19,12 +19,15 @@ namespace WebRipperControls
         {
             //make it so the image is always centered and not stretched beyond its original size
             SizeMode = PictureBoxSizeMode.CenterImage;
+            Image scaledCopy = Image != mOriginalImage ? Image : null;
             mOriginalImage = aImage;
             //resize the image to fit the control if itcannot be displayed
             if (needsResizing(aImage) == true)
                 Image = resizeImage(aImage);
             else
                 Image = aImage;
+            if (scaledCopy != null)
+                scaledCopy.Dispose();
         }
 
         protected override void OnResize(EventArgs e)
@@ -32,10 +35,13 @@ namespace WebRipperControls
             base.OnResize(e);
             // Scaling always starts from the stored original, so repeated resizes never compound
             // the quality loss of an already shrunk copy.
+            Image scaledCopy = Image != mOriginalImage ? Image : null;
             if (mOriginalImage != null && needsResizing(mOriginalImage) == true)
                 Image = resizeImage(mOriginalImage);
             else
                 Image = mOriginalImage;
+            if (scaledCopy != null)
+                scaledCopy.Dispose();
         }
 
         private bool needsResizing(Image aImage)
@@ -55,8 +61,8 @@ namespace WebRipperControls
                 if (aImage != null)
                 {
                     Size resizeTo = getScaledImageDimensions(aImage.Width, aImage.Height, Width, Height);
-                    // A new bitmap is made on every resize; the previous shown copy is not
-                    // disposed here.
+                    // A new bitmap is made on every resize; the callers dispose the copy it
+                    // replaces.
                     Bitmap tempBmp = new Bitmap(aImage, resizeTo.Width, resizeTo.Height);
                     return tempBmp;
                 }
