@@ -52,6 +52,7 @@ public class JobTests
 			WebRipperJob job = pictureJob(site, "pictures");
 			int pictures = 0;
 			job.addOnPictureDownloaded((s, e) => pictures++);
+			job.clearDownloadedPictures();
 			control.addJob(job);
 			runAll(control);
 			Assert.Equal(new string[] { Path.Combine(folder, "pictures", "big.png") }, Directory.GetFiles(job.getJobDirectory()));

@@ -30,6 +30,7 @@ public class ParsingTests
 			"http://site.test/dir/sub/js.html", "http://site.test/dir/sub/frame.html", "http://site.test/dir/sub/area.html" })
 			Assert.Contains(link, pages);
 		Assert.DoesNotContain(pages, l => l.Contains("mailto") || l.Contains("javascript") || l.EndsWith(".pdf"));
+		Assert.Equal(new System.Collections.Generic.HashSet<string>(pages).Count, pages.Length);
 	}
 
 	[Fact]

@@ -103,14 +103,24 @@ public class ScannerTests
 		{
 			site.mDelay = 3000;
 			TestSupport.freshSettings();
-			SiteScanner scanner = new SiteScanner(new ArrayList(new string[] { site.mAddress + "/index.html" }), "", -1, -1, 0, 0, new FilterManager());
-			bool finished = false;
-			scanner.addOnScannerFinished((s, e) => finished = true);
-			scanner.start();
-			TestSupport.waitFor(() => scanner.getCurrentDownloads() != null && scanner.getCurrentDownloads().Count > 0);
-			scanner.cancel();
-			TestSupport.waitFor(() => finished);
-			Assert.Equal(1, scanner.getPageLinksFound());
+			int threads = ConfigurationManager.get().getMaximumScannerThreads();
+			ConfigurationManager.get().setMaximumScannerThreads(1);
+			try
+			{
+				// Cancelled while two of the three start pages still wait for their turn.
+				SiteScanner scanner = new SiteScanner(new ArrayList(new string[] { site.mAddress + "/index.html", site.mAddress + "/l2.html", site.mAddress + "/l3.html" }), "", -1, -1, 0, 0, new FilterManager());
+				bool finished = false;
+				scanner.addOnScannerFinished((s, e) => finished = true);
+				scanner.start();
+				TestSupport.waitFor(() => scanner.getCurrentDownloads() != null && scanner.getCurrentDownloads().Count > 0);
+				scanner.cancel();
+				TestSupport.waitFor(() => finished);
+				Assert.Equal(3, scanner.getPageLinksFound());
+			}
+			finally
+			{
+				ConfigurationManager.get().setMaximumScannerThreads(threads);
+			}
 		}
 	}
 

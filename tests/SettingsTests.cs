@@ -15,7 +15,8 @@ public class SettingsTests
 		Assert.Contains(".mp3", filters.getExcludeList().ToArray());
 		Assert.True(filters.isSelectedFilter(EnumFilterType.IMAGE));
 
-		FilterManager movies = new FilterManager();
+		// The lists follow a selection changed after they were first asked for.
+		FilterManager movies = filters;
 		movies.selectAllFiltersOfCategory("Movies");
 		Assert.Contains(".avi", movies.getItemExtensionList().ToArray());
 		Assert.DoesNotContain(".jpg", movies.getItemExtensionList().ToArray());

@@ -52,6 +52,17 @@ public class WindowTests
 			job.Selected = false;
 			TestSupport.waitFor(() => TestSupport.get<WebRipperJob>(window, "mSelectedJob") == null);
 			Assert.Empty(TestSupport.get<ListView>(window, "mPictureList").Items);
+
+			// The job menu offers deleting the files once the finished job is selected again.
+			MenuItem remove = TestSupport.get<MenuItem>(window, "mItemRemoveDownloadedFiles");
+			TestSupport.call(window, "mItemMenu_Popup", null, null);
+			Assert.False(remove.Enabled);
+			job.Selected = true;
+			TestSupport.waitFor(() => TestSupport.get<WebRipperJob>(window, "mSelectedJob") == job);
+			TestSupport.call(window, "mItemMenu_Popup", null, null);
+			Assert.True(remove.Enabled);
+			TestSupport.call(window, "mItemRemoveDownloadedFiles_Click", null, null);
+			Assert.False(Directory.Exists(job.getJobDirectory()));
 			TestSupport.close(window);
 		}
 	}
@@ -64,6 +75,13 @@ public class WindowTests
 			WebRipperJob job;
 			WebRipper.WebRipperMainWindow window = windowWithJob(site, out job);
 			ListView pictures = TestSupport.get<ListView>(window, "mPictureList");
+			TestSupport.waitFor(() => TestSupport.get<string>(window, "mLastPreviewPic") == job.getLastDownloadedPictureFileName());
+			int older = (string)pictures.Items[0].Tag == job.getLastDownloadedPictureFileName() ? 1 : 0;
+			pictures.Items[older].Selected = true;
+			DateTime ticks = DateTime.Now.AddMilliseconds(500);
+			TestSupport.waitFor(() => DateTime.Now > ticks);
+			Assert.Equal(pictures.Items[older].Tag, TestSupport.get<string>(window, "mLastPreviewPic"));
+			pictures.Items[older].Selected = false;
 			pictures.Items[0].Selected = true;
 			TestSupport.call(window, "mMnuItemOpenOriginatingWebPage_Click", null, null);
 			WebRipper.webbrowserwindow browser = null;

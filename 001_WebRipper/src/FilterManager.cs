@@ -120,8 +120,8 @@ public class FilterManager{
     }
     
     /// <summary>
-    /// The three lists are built together on first use and then cached. Selection changes made
-    /// later are not reflected, because nothing resets the cache.
+    /// The three lists are built together on first use and then cached; the item list, the only
+    /// one that follows the selection, is built again on each call.
     /// </summary>
     public ArrayList getWebPageExtensionList(){
         if (mWebpageExtensionList == null){
@@ -131,9 +131,7 @@ public class FilterManager{
     }
 
     public ArrayList getItemExtensionList()    {
-        if (mItemExtensionList == null){
-            initLists();
-        }
+        initLists();
         return mItemExtensionList;
     }
     

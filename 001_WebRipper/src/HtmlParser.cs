@@ -199,9 +199,8 @@ partial class HtmlParser : HtmlParser2
 				
 				HtmlParser.addUniqueEntries( ref lHT, lTempList );
 
-				// Adds every key in the shared table, including those added by earlier passes, so
-				// lPageList can hold repeats across passes.
-				lPageList.AddRange( lHT.Keys ) ;
+				// The shared table holds the links of every pass so far, each once.
+				lPageList = new ArrayList( lHT.Keys ) ;
 			}
 
 		}
@@ -233,7 +232,7 @@ partial class HtmlParser : HtmlParser2
 							
 			HtmlParser.addUniqueEntries( ref lHT, lFrameList );
 
-			lPageList.AddRange( lHT.Keys ) ;
+			lPageList = new ArrayList( lHT.Keys ) ;
 		}
 
 		ArrayList lAreaList =  this.getAllAttributesOfType( sAREATAGStr, sHREFATTRStr ) ;
@@ -264,7 +263,7 @@ partial class HtmlParser : HtmlParser2
 							
 			HtmlParser.addUniqueEntries( ref lHT, lAreaList );
 
-			lPageList.AddRange( lHT.Keys ) ;
+			lPageList = new ArrayList( lHT.Keys ) ;
 		}
 		
 		ArrayList lAnchorList =  this.getAllAttributesOfType( sANCHORTAGStr, sHREFATTRStr ) ;
@@ -296,7 +295,7 @@ partial class HtmlParser : HtmlParser2
 							
 			HtmlParser.addUniqueEntries( ref lHT, lAnchorList );
 
-			lPageList.AddRange( lHT.Keys ) ;
+			lPageList = new ArrayList( lHT.Keys ) ;
 		}
 
 		ArrayList lScriptList = this.getAllScriptSiteLinks(restriction);
@@ -330,7 +329,7 @@ partial class HtmlParser : HtmlParser2
 			
 			HtmlParser.addUniqueEntries( ref lHT, lScriptList );
 		
-			lPageList.AddRange( lHT.Keys ) ;
+			lPageList = new ArrayList( lHT.Keys ) ;
 		}
 				
 		// Set only by getAllImageLinks, so folders appear here only if that ran first on this
@@ -360,7 +359,7 @@ partial class HtmlParser : HtmlParser2
 			
 			HtmlParser.addUniqueEntries( ref lHT, mGeneratedFolderList );
 
-			lPageList.AddRange( lHT.Keys ) ;
+			lPageList = new ArrayList( lHT.Keys ) ;
 		}
 		return lPageList ;
 	}
@@ -442,7 +441,7 @@ partial class HtmlParser : HtmlParser2
 		switch	( aRestriction )
 		{
 			case 0 : // domain restriction
-				return aLink.StartsWith(  this.mJobDomain ) ;
+				return aLink.StartsWith(  this.mJobDomain + "/" ) ;
 			case 1 : // folder restriction
 				return aLink.StartsWith( this.mJobStartFolder ) ;
 			default :
@@ -660,12 +659,12 @@ partial class HtmlParser : HtmlParser2
 				
 				int lLinkEnd = lLine.Length ;
 
-				// Counts the characters between the scan start k and the match, for the backward
-				// searches below. It is -1 when the extension starts right at k, which the next
-				// check treats as the end of this line.
-				int lLength = lMatchIndex - k - 1 ;
+				// Counts the characters from the scan start k up to and including the match start,
+				// for the backward searches below. It is 1 when the extension starts right at k,
+				// which the next check treats as the end of this line.
+				int lLength = lMatchIndex - k + 1 ;
 
-				if ( lLength == -1 ) //pdf.html matches pdf, which is out of bounds return string
+				if ( lLength == 1 ) //pdf.html matches pdf, which is out of bounds return string
 				{
 					break ;
 				}

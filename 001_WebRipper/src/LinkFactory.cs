@@ -68,8 +68,8 @@ partial class LinkFactory
 			{
 				Uri uriBaseAddress = new Uri( aJobStartAddress );
 				string strBaseAddress = uriBaseAddress.GetLeftPart( UriPartial.Authority );
-				// This is a plain, case-sensitive prefix test on the link string.
-				if( aLink.StartsWith( strBaseAddress ) == true )
+				// The link's authority must be the start address's, whatever the case.
+				if( aLink.StartsWith( strBaseAddress + "/", StringComparison.OrdinalIgnoreCase ) == true )
 					return true;
 				else
 					return false;

@@ -427,12 +427,12 @@ internal partial class WebRipperJob : System.Windows.Forms.ListViewItem
    }
    
    /// <summary>
-   /// Throws if no picture has been recorded yet, since the list is only created on the first
-   /// picture.
+   /// The list is only created on the first picture, so before it there is nothing to clear.
    /// </summary>
    public void  clearDownloadedPictures ()
    {
-	   mDownloadedPictures.Clear ();
+	   if (mDownloadedPictures != null)
+		   mDownloadedPictures.Clear ();
    }
 	
    private void  setCurrentStatus (String status)

@@ -45,7 +45,7 @@ namespace WebRipper
 
 
     /// <summary>
-    /// Creates and shows the splash only on the first call; later calls return the same form.
+    /// Creates and shows the splash when none is open; later calls return the same form.
     /// </summary>
     public static Splash showSplash()
     {
@@ -63,6 +63,7 @@ namespace WebRipper
       if( mSThis!=null )
       {
         mSThis.Close();
+        mSThis=null;
       }
     }
 

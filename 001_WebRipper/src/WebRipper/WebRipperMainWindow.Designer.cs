@@ -243,9 +243,10 @@ namespace WebRipper
       this.mLogoBox.Image = ((Image)(resources.GetObject("mLogoBox.Image")));
       this.mLogoBox.Location = new Point(8, 248);
       this.mLogoBox.Size = new Size(240, 40);
+      // Sized before its controls are added, so their anchors keep the margins laid out above.
+      this.groupBox2.Size = new Size(256, 296);
       this.groupBox2.Controls.AddRange(new Control[] { this.mJobIconBox, this.mLblSelectedJobName, this.mPicPreview, this.mLogoBox });
       this.groupBox2.Dock = DockStyle.Right;
-      this.groupBox2.Width = 256;
       this.splitter2.Dock = DockStyle.Right;
       // 
       // mStatusBar

@@ -90,6 +90,7 @@ namespace WebRipper
     private Image mLogoImg=null;
     private Icon mWebRipperIcon=null;
     private string mLastPreviewPic=null;
+    private string mLastNewestPic=null;
 
     private SiteScanner mSiteScanner=null;
     /// <summary>
@@ -302,7 +303,7 @@ namespace WebRipper
     {
       if( mSelectedJob!=null && !mSelectedJob.isJobFinished() )
       {
-        for(int i=0; i<mDownloadsListView2.Items.Count;i++)
+        for(int i=mDownloadsListView2.Items.Count-1; i>=0; i--)
         {
           HttpDownloader aDownloader=(HttpDownloader)mDownloadsListView2.Items[i];
           if(aDownloader.isFinished())
@@ -525,6 +526,7 @@ namespace WebRipper
             mItemCancel.Enabled=false;
           }
           mItemShowDownloaded.Enabled=true;
+          mItemRemoveDownloadedFiles.Enabled=mSelectedJob.isJobFinished();
         }
       }
       else
@@ -954,15 +956,17 @@ namespace WebRipper
     }
 
     /// <summary>
-    /// With the preview setting on, shows the selected job's newest picture.
+    /// With the preview setting on, shows the selected job's newest picture once, so a picture
+    /// chosen in the list stays shown until a newer one comes.
     /// </summary>
     private void updatePreviewPicture()
     {
       if( ConfigurationManager.get().getPreviewLastPicture() && mSelectedJob!=null )
       {
         string picture=mSelectedJob.getLastDownloadedPictureFileName();
-        if( picture!=null && picture!=mLastPreviewPic && File.Exists(picture) )
+        if( picture!=null && picture!=mLastNewestPic && File.Exists(picture) )
         {
+          mLastNewestPic=picture;
           showPicture(picture);
         }
       }
@@ -1009,6 +1013,7 @@ namespace WebRipper
         mPreviewImg=null;
       }
       mLastPreviewPic=null;
+      mLastNewestPic=null;
     }
 
     private void mPictureList_SelectedIndexChanged(object sender, System.EventArgs e)
