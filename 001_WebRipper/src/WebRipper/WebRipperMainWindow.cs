@@ -800,7 +800,8 @@ namespace WebRipper
         }
       }
     }
-      /// <summary>
+
+    /// <summary>
     /// Saves the jobs when save-on-exit is set, saves the settings, stops the jobs and ends the
     /// program. Closing and Dispose call it too; it runs once.
     /// </summary>
