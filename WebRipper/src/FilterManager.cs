@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Runtime.InteropServices;
 using System.Xml;
 
 // A ScanFilterManager
@@ -107,7 +106,6 @@ public class FilterManager{
         return selectedFilterCount;
     }
     
-    [return:MarshalAs(UnmanagedType.U1)] 
     public bool isSelectedFilter(int aType){
         int i;
         for (i = 0; i < mFilters.Count; i++){

@@ -1,5 +1,4 @@
 using System;
-using Microsoft.VisualC;
 using System.Collections;
 
 partial class HtmlParser2

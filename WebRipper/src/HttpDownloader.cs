@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Net;
-using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using System.IO;
@@ -175,13 +174,11 @@ internal partial class HttpDownloader : ListViewItem {
         return 0;
     }
     
-    [return:MarshalAs(UnmanagedType.U1)] 
     public bool isWebPage()
     {
         return mIsWebpage;
     }
     
-    [return: MarshalAs(UnmanagedType.U1)] 
     public bool isHeaderRead(){
         return mIsHeaderRead;
     }
@@ -198,12 +195,10 @@ internal partial class HttpDownloader : ListViewItem {
         }
     }
     
-    [return:MarshalAs(UnmanagedType.U1)]
     public bool isFinished(){
         return mIsFinished;
     }
 
-    [return:MarshalAs(UnmanagedType.U1)]
     public bool isSuccessfull(){
         return mSuccess;
     }
@@ -226,7 +221,6 @@ internal partial class HttpDownloader : ListViewItem {
     /// <summary>
     /// Always reports false, whatever mIsPaused holds.
     /// </summary>
-    [return:MarshalAs(UnmanagedType.U1)]    
     public bool isPaused(){
         return false;
     }
@@ -250,7 +244,6 @@ internal partial class HttpDownloader : ListViewItem {
     /// -1 turns off the limit. The size is compared in whole KB, so with a limit of 100 a file of
     /// 100.9 KB still passes.
     /// </summary>
-    [return:MarshalAs(UnmanagedType.U1)] 
     public bool isAboveMaxSize(){
         if (mMaxSize == -1){
             //if no min max
@@ -263,7 +256,6 @@ internal partial class HttpDownloader : ListViewItem {
         }
     }
     
-    [return:MarshalAs(UnmanagedType.U1)] 
     public bool isUnderMinSize(){
         if (mMinSize == -1){
             //if no min min
@@ -276,7 +268,6 @@ internal partial class HttpDownloader : ListViewItem {
         }
     }
     
-    [return:MarshalAs(UnmanagedType.U1)] 
     public bool isSkipped(){
         return mSkipped;
     }
@@ -325,7 +316,6 @@ internal partial class HttpDownloader : ListViewItem {
     
 #endregion
 
-    [return:MarshalAs(UnmanagedType.U1)] 
     private bool isUnderMaxImageDimensions(Size aSize){
         // A zero width or height in the maximum means that side has no upper limit.
         if (((aSize.Width > mMaximumImageSizeRestriction.Width) && (mMaximumImageSizeRestriction.Width != 0))
@@ -336,7 +326,6 @@ internal partial class HttpDownloader : ListViewItem {
         }
     }
 
-    [return:MarshalAs(UnmanagedType.U1)] 
     private bool isOverMinImageDimensions(Size aSize){
         // The minimum has no zero escape. Both sides must reach it, so a minimum of 1x1 accepts
         // any non-empty image.
@@ -348,7 +337,6 @@ internal partial class HttpDownloader : ListViewItem {
         }
     }
     
-    [return:MarshalAs(UnmanagedType.U1)] 
     private bool isImageDimensionsSet(){
         // Treats all four sides equal to 1 as "no dimension limits". Any other value, including
         // all zeros, counts as set.

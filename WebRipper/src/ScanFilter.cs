@@ -1,4 +1,3 @@
-using System.Runtime.InteropServices;
 
 /// <summary>
 /// One content filter. Its type is compared against EnumFilterType values, and its extensions feed
@@ -12,7 +11,7 @@ public class ScanFilter{
     private string mMIMEType;
     private string mCategory;
 
-    public ScanFilter(string aFilterName, string[] aExtensions, int aFilterType, [MarshalAs(UnmanagedType.U1)] bool aIsSelected, string aMIMEType, string aCategory){
+    public ScanFilter(string aFilterName, string[] aExtensions, int aFilterType, bool aIsSelected, string aMIMEType, string aCategory){
         mFilterName = aFilterName;
         mExtensions = aExtensions;
         mFilterType = aFilterType;
@@ -36,12 +35,11 @@ public class ScanFilter{
         return mFilterName;
     }
 
-    [return:MarshalAs(UnmanagedType.U1)] 
     public bool isSelected(){
         return mIsSelected;
     }
 
-    public void setSelected([MarshalAs(UnmanagedType.U1)] bool aSelected){
+    public void setSelected(bool aSelected){
         mIsSelected = aSelected;
     }
 
