@@ -158,9 +158,9 @@ public class FilterManager{
             // selected or not. Selected filters also add them to the item list, so one extension
             // can appear in both.
             if (scanFilter.getFilterType() == EnumFilterType.WEBPAGE){
-                string[] temp2 = scanFilter.getValidExtensions();
-                for (l = 0; l < temp2.Length; l++){
-                    mWebpageExtensionList.Add(temp2[l]);
+                extensions = scanFilter.getValidExtensions();
+                for (l = 0; l < extensions.Length; l++){
+                    mWebpageExtensionList.Add(extensions[l]);
                 }
             }else{
                 extensions = scanFilter.getValidExtensions();

@@ -163,10 +163,7 @@ internal partial class HttpDownloader : ListViewItem {
     /// is used here, while getIdleTimeSeconds uses UTC.
     /// </summary>
     public float getKBSec(){
-        TimeSpan timeSpent;
-        DateTime timeNow = DateTime.Now;
-        timeSpent = timeNow.Subtract(mStartTimeStamp);
-        double seconds = timeSpent.TotalSeconds;
+        double seconds = DateTime.Now.Subtract(mStartTimeStamp).TotalSeconds;
         if(seconds > 0)
         {
             return (float)(this.getDownloadedKBytes() / seconds);
@@ -226,10 +223,7 @@ internal partial class HttpDownloader : ListViewItem {
     }
 
     public int getIdleTimeSeconds(){
-        TimeSpan timeSpent;
-        DateTime timeNow = DateTime.UtcNow;
-        timeSpent = timeNow.Subtract(mLastReadTime);
-        return (int)timeSpent.TotalSeconds;
+        return (int)DateTime.UtcNow.Subtract(mLastReadTime).TotalSeconds;
     }
 
     public string getURL(){

@@ -156,7 +156,7 @@ partial class JobControl
             return 0;
         }
 
-        for(int i=0; i < (int)mJobList.Count; i++)
+        for(int i=0; i < mJobList.Count; i++)
         {
             ((WebRipperJob)mJobList[i]).pause();   
         }
@@ -173,7 +173,7 @@ partial class JobControl
             return 0;
         }
 
-        for(int i=0; i < (int)mJobList.Count; i++)
+        for(int i=0; i < mJobList.Count; i++)
         {
             ((WebRipperJob)mJobList[i]).resume();   
         }
@@ -196,7 +196,7 @@ partial class JobControl
             return false;
         }
 
-        for(int i=0; i < (int)mJobList.Count; i++)
+        for(int i=0; i < mJobList.Count; i++)
         {
             if(((WebRipperJob)mJobList[i]).isJobFinished())
             {
@@ -214,13 +214,10 @@ partial class JobControl
         //in this case, we averaged from the beginning and 
         // does not take into consider removal of active download
 
-        DateTime now = DateTime.UtcNow;
-        TimeSpan timeSpan = now.Subtract(mStartTimeStamp);
-
         // Speed is the total since construction divided by elapsed seconds, so removed or finished
         // jobs drop out of the numerator but not the time. Example: 2 MB after 4 s gives 2 * 1000
         // / 4 = 500.
-        double totalSeconds = timeSpan.TotalSeconds;
+        double totalSeconds = DateTime.UtcNow.Subtract(mStartTimeStamp).TotalSeconds;
 
         return (float) (getTotalMbDownloaded(true) * 1000 / totalSeconds);
     }
@@ -237,7 +234,7 @@ partial class JobControl
         WebRipperJob job;
 
 
-        for(int i=0; i < (int)mJobList.Count; i++)
+        for(int i=0; i < mJobList.Count; i++)
         {
             job = ((WebRipperJob)mJobList[i]);
 

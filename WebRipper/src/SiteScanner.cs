@@ -190,7 +190,7 @@ internal partial class SiteScanner
 		if (mFinished)
 		{
 			if (mScannerFinishedEventHandler != null)
-				((EventHandler) mScannerFinishedEventHandler).Invoke (this, null);
+				mScannerFinishedEventHandler.Invoke (this, null);
 			return ;
 		}
 		
@@ -200,7 +200,7 @@ internal partial class SiteScanner
 		// The finished event fires before mFinished is set, so a handler that reads isFinished ()
 		// still sees false.
 		if (mScannerFinishedEventHandler != null)
-			((EventHandler) mScannerFinishedEventHandler).Invoke (this, null);
+			mScannerFinishedEventHandler.Invoke (this, null);
 		
 		mFinished = true;
 	}

@@ -16,14 +16,12 @@ internal class Utility{
     /// </summary>
     public static string decodeBase64(string encodedString){
         Encoding encoding = new UnicodeEncoding();
-        Encoding encoding2 = encoding;
-        return encoding2.GetString(Convert.FromBase64String(encodedString));
+        return encoding.GetString(Convert.FromBase64String(encodedString));
     }
     
     public static string encodeBase64(string aString){
         Encoding encoding = new UnicodeEncoding();
-        Encoding encoding2 = encoding;
-        byte [] data =  encoding2.GetBytes(aString);
+        byte [] data =  encoding.GetBytes(aString);
         return Convert.ToBase64String(data);
     }
     
@@ -87,8 +85,7 @@ internal class Utility{
         string[] files = System.IO.Directory.GetFiles(aFolderName, aExtension);
         int j;
         for (j = 0; j < files.Length; j++){
-            string tempString = files[j];
-            aFileList.Add(tempString);
+            aFileList.Add(files[j]);
         }
         
         string[] folders = System.IO.Directory.GetDirectories(aFolderName);

@@ -54,9 +54,6 @@ internal partial class WebRipperJob : System.Windows.Forms.ListViewItem
 		mDownloadKeywordFilters = null;
 		mSpiderKeywordFilters = null;
 		
-		// This creates a separate list item that is discarded; the job itself is the list item.
-		new ListViewItem ();
-
 		mMinItemSize = aMinItemSize;
 		mMaxItemSize = aMaxItemSize;
 		mFilterManager = aFilterManager;
@@ -80,7 +77,6 @@ internal partial class WebRipperJob : System.Windows.Forms.ListViewItem
 		// the scanner.
 		System.Uri aUri = new System.Uri ((String) aStartAddresses[0]);
 		mCookies = WinInet.GetCookieContainerForUrl (aUri);
-		int test = mCookies.Count;
 		
 		mSiteScanner.setCookieContainer (mCookies);
 	}

@@ -63,8 +63,7 @@ namespace WebRipperControls
                     Size resizeTo = getScaledImageDimensions(aImage.Width, aImage.Height, Width, Height);
                     // A new bitmap is made on every resize; the callers dispose the copy it
                     // replaces.
-                    Bitmap tempBmp = new Bitmap(aImage, resizeTo.Width, resizeTo.Height);
-                    return tempBmp;
+                    return new Bitmap(aImage, resizeTo.Width, resizeTo.Height);
                 }
                 return null;
             }

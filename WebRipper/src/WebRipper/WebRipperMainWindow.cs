@@ -501,7 +501,7 @@ namespace WebRipper
         {
           if( !mSelectedJob.isPaused() )
           {
-            mItemPause.Enabled=true;;
+            mItemPause.Enabled=true;
           }
           else
           {
