@@ -475,14 +475,14 @@ partial class HtmlParser : HtmlParser2
 		return false ;
 	}
 
-	void	excludePages( ArrayList mLinks )
+	void	excludePages( ArrayList aLinks )
 	{
-		for ( int i = mLinks.Count - 1 ; i >= 0 ; --i )
+		for ( int i = aLinks.Count - 1 ; i >= 0 ; --i )
 		{
-			string lLink = (string) mLinks[i] ;
+			string lLink = (string) aLinks[i] ;
 			if ( this.excludeFromPageScan( lLink ) )
 			{
-				mLinks.RemoveAt( i ) ;
+				aLinks.RemoveAt( i ) ;
 			}
 		}
 	}
@@ -773,14 +773,14 @@ partial class HtmlParser : HtmlParser2
 					
 					// Takes the text between the opening delimiter and the end, without either
 					// delimiter.
-					string lTemp = lLine.Substring( lSingle + 1, lLinkEnd - lSingle - 1 ) ;
+					string lLinkText = lLine.Substring( lSingle + 1, lLinkEnd - lSingle - 1 ) ;
 					
 					if ( lLinkList == null )
 					{
 						lLinkList = new ArrayList() ;
 					}
 					
-					string lNewLink = this.makeValidLink( lTemp ) ;
+					string lNewLink = this.makeValidLink( lLinkText ) ;
 
 					if ( lNewLink != null )
 					{
@@ -804,19 +804,19 @@ partial class HtmlParser : HtmlParser2
 
 		if (lIndex != -1)
 		{
-			String lTemp = aLink.Substring(0,lIndex);
+			String lHost = aLink.Substring(0,lIndex);
 			
-			if (lTemp.IndexOf(sDOTDOTStr) != -1 )
+			if (lHost.IndexOf(sDOTDOTStr) != -1 )
 			{
 				return false;
 			}
-			if (lTemp.IndexOf(sSINGLEDOTStr) != -1 )
+			if (lHost.IndexOf(sSINGLEDOTStr) != -1 )
 			{
 				for (int i = 0 ; i < mWebpageExtensionList.Count ; ++i )
 				{
 					string lExtension =  (string) mWebpageExtensionList[i] ;
 					
-					if ( lTemp.EndsWith(lExtension) )
+					if ( lHost.EndsWith(lExtension) )
 					{
 						return false;
 					}

@@ -79,10 +79,10 @@ partial class HtmlTag
 		// The first attribute with that name wins, and later duplicates are ignored.
 		for( int i = 0; i < mAttributes.Count; i++ )
 		{
-			HtmlAttribute aTemp = (HtmlAttribute)mAttributes[ i ];
+			HtmlAttribute lAttribute = (HtmlAttribute)mAttributes[ i ];
 			// Name comparison is exact, so callers must pass lowercase names.
-			if( aTemp != null && aTemp.getName().Equals( aAttributeName ) )
-				return aTemp.getValue();
+			if( lAttribute != null && lAttribute.getName().Equals( aAttributeName ) )
+				return lAttribute.getValue();
 		}
 		return null;
 	}

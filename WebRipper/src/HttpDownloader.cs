@@ -266,8 +266,8 @@ internal partial class HttpDownloader : ListViewItem {
         return mSkipped;
     }
 
-    public void setTimeOutLimit(int mSeconds){
-        mTimeOutLimit = mSeconds;
+    public void setTimeOutLimit(int aSeconds){
+        mTimeOutLimit = aSeconds;
     }
     
     public int getTimeOutLimit(){

@@ -340,10 +340,10 @@ internal partial class SiteScanner
 	/// </summary>
 	public String getReferrer (String aItemUrl)
 	{
-		DownloadedFile aFile = (DownloadedFile) mFileLinksHash[aItemUrl];
+		DownloadedFile file = (DownloadedFile) mFileLinksHash[aItemUrl];
 		
-		if (aFile != null)
-			return aFile.getOriginatingWebPage ();
+		if (file != null)
+			return file.getOriginatingWebPage ();
 		
 		return null;
 	}

@@ -75,8 +75,8 @@ internal partial class WebRipperJob : System.Windows.Forms.ListViewItem
 		
 		// Cookies are taken for the first start address only, and that container is shared with
 		// the scanner.
-		System.Uri aUri = new System.Uri ((String) aStartAddresses[0]);
-		mCookies = WinInet.GetCookieContainerForUrl (aUri);
+		System.Uri uri = new System.Uri ((String) aStartAddresses[0]);
+		mCookies = WinInet.GetCookieContainerForUrl (uri);
 		
 		mSiteScanner.setCookieContainer (mCookies);
 	}
@@ -381,12 +381,12 @@ internal partial class WebRipperJob : System.Windows.Forms.ListViewItem
     /// </summary>
     public float getJobKbs()
     {
-        float avgSpeed = 0.0f;
+        float totalSpeed = 0.0f;
         for (int i = 0; i < mDownloadThreads.Count; i++)
         {
-            avgSpeed += ((HttpDownloader) mDownloadThreads[i]).getKBSec ();
+            totalSpeed += ((HttpDownloader) mDownloadThreads[i]).getKBSec ();
         }
-        return avgSpeed;
+        return totalSpeed;
     }
 	   
    /// <summary>

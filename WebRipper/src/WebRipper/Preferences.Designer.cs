@@ -63,7 +63,7 @@ namespace WebRipper
 			this.label5 = new Label();
 			this.mChkUseServerFolderStructure = new CheckBox();
 			this.label3 = new Label();
-			this.labl = new Label();
+			this.label13 = new Label();
 			this.label14 = new Label();
 			this.mNumAutosaveInterval = new NumericUpDown();
 			this.mNumRetries = new NumericUpDown();
@@ -109,7 +109,7 @@ namespace WebRipper
 			place( this.label3, this.mTabDownload, 8, 1, 120, "Retries" );
 			place( this.mNumRetries, this.mTabDownload, 132, 1, 60, null );
 			this.mNumRetries.Maximum = 20;
-			place( this.labl, this.mTabDownload, 8, 2, 120, "Time-out (seconds)" );
+			place( this.label13, this.mTabDownload, 8, 2, 120, "Time-out (seconds)" );
 			place( this.mNumTimeout, this.mTabDownload, 132, 2, 60, null );
 			this.mNumTimeout.Minimum = 1;
 			this.mNumTimeout.Maximum = 600;

@@ -52,7 +52,7 @@ namespace WebRipper
 		private System.Windows.Forms.Label label5;
 		private System.Windows.Forms.CheckBox mChkUseServerFolderStructure;
 		private System.Windows.Forms.Label label3;
-		private System.Windows.Forms.Label labl;
+		private System.Windows.Forms.Label label13;
 		private System.Windows.Forms.Label label14;
 		private System.Windows.Forms.NumericUpDown mNumAutosaveInterval;
 		private System.Windows.Forms.NumericUpDown mNumRetries;

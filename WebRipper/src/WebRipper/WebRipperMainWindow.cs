@@ -305,10 +305,10 @@ namespace WebRipper
       {
         for(int i=mDownloadsListView2.Items.Count-1; i>=0; i--)
         {
-          HttpDownloader aDownloader=(HttpDownloader)mDownloadsListView2.Items[i];
-          if(aDownloader.isFinished())
+          HttpDownloader listedDownloader=(HttpDownloader)mDownloadsListView2.Items[i];
+          if(listedDownloader.isFinished())
           {
-            mDownloadsListView2.Items.Remove(aDownloader);
+            mDownloadsListView2.Items.Remove(listedDownloader);
           }
         }
         int count=mSelectedJob.getDownloadThreadCount();
@@ -483,9 +483,9 @@ namespace WebRipper
 
     private void mMnuPreferences_Click(object sender, System.EventArgs e)
     {
-      Preferences aPreferences=new Preferences();
-      aPreferences.readSettings();
-      aPreferences.ShowDialog();
+      Preferences preferences=new Preferences();
+      preferences.readSettings();
+      preferences.ShowDialog();
     }
 
 
@@ -613,8 +613,8 @@ namespace WebRipper
 
     private void mnuAbout_Click(object sender, System.EventArgs e)
     {
-      About aAbout=new About();
-      aAbout.ShowDialog();
+      About about=new About();
+      about.ShowDialog();
     }
 
     private void mToolBar_ButtonDropDown(object sender, System.Windows.Forms.ToolBarButtonClickEventArgs e)

@@ -13,7 +13,7 @@ namespace WebRipper
 		private AxInterop.SHDocVw.AxWebBrowser mWebBrowser;
 		private System.Windows.Forms.StatusBar mStatusBar;
 		private System.Windows.Forms.TextBox mTxtAddress;
-		private string mTxtLastAddress;
+		private string mLastAddress;
 		/// <summary> 
 		/// Required designer variable.
 		/// </summary>
@@ -21,7 +21,7 @@ namespace WebRipper
 
 		public string getLastAddress()
 		{
-			return mTxtLastAddress;
+			return mLastAddress;
 		}
 
 		/// <summary>
@@ -29,7 +29,7 @@ namespace WebRipper
 		/// </summary>
 		public void navigateTo( string aAddress )
 		{
-			mTxtLastAddress = aAddress;
+			mLastAddress = aAddress;
 			mWebBrowser.Navigate( aAddress );
 		}
 
