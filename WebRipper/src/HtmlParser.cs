@@ -428,8 +428,8 @@ partial class HtmlParser : HtmlParser2
 	}
 
 	/// <summary>
-	/// 0 keeps links on the job's domain and 1 keeps links under its start folder; any other value
-	/// keeps everything. A null link is never kept.
+	/// boundToHost keeps links on the job's domain and boundToPath keeps links under its start
+	/// folder; any other value keeps everything. A null link is never kept.
 	/// </summary>
 	bool  isLinkComplyingWithScanRestriction( int aRestriction , string aLink )
 	{
@@ -440,9 +440,9 @@ partial class HtmlParser : HtmlParser2
 
 		switch	( aRestriction )
 		{
-			case 0 : // domain restriction
+			case (int)LinkFactory.LinkRequirements.boundToHost : // domain restriction
 				return aLink.StartsWith(  this.mJobDomain + "/" ) ;
-			case 1 : // folder restriction
+			case (int)LinkFactory.LinkRequirements.boundToPath : // folder restriction
 				return aLink.StartsWith( this.mJobStartFolder ) ;
 			default :
 				return true ;

@@ -6,7 +6,7 @@ using System;
 partial class LinkFactory
 {		
 	/// <summary>
-	/// The restrictions for pages and files; the numbers are those HtmlParser's restriction switch uses.
+	/// The restrictions for pages and files, which HtmlParser's restriction switch uses too.
 	/// </summary>
 	public enum LinkRequirements
 	{

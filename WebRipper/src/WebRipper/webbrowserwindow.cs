@@ -65,7 +65,7 @@ namespace WebRipper
 		{
 			// Tell the webbrowser to go to this address if the user hits the return key.
 			
-			if( e.KeyChar == 13 )
+			if( e.KeyChar == (char)Keys.Return )
 			{
 				navigateTo( mTxtAddress.Text );
 			}//if Enter
